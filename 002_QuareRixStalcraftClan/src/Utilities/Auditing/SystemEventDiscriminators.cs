@@ -1,0 +1,31 @@
+namespace QuareRix.StalcraftClan.Utilities.Auditing;
+
+/// <summary>
+/// Type discriminators for audit events in the form SystemEvent:Group:Name; stored values depend on
+/// these exact strings.
+/// </summary>
+public static class SystemEventDiscriminators
+{
+    public static class Characters
+    {
+        /// <summary>
+        /// Gives "SystemEvent:Characters:CharactersRefreshed".
+        /// </summary>
+        public const string CharactersRefreshed = nameof(SystemEvent) + ":" + nameof(Characters) + ":" + nameof(Characters.CharactersRefreshed);
+    }
+
+    public static class Clans
+    {
+        public const string ClansImported = nameof(SystemEvent) + ":" + nameof(Clans) + ":" + nameof(Clans.ClansImported);
+    }
+
+    public static class Items
+    {
+        public const string ItemsUpdated = nameof(SystemEvent) + ":" + nameof(Items) + ":" + nameof(Items.ItemsUpdated);
+    }
+
+    public static class Security
+    {
+        public const string UserCreated = nameof(SystemEvent) + ":" + nameof(Security) + ":" + nameof(Security.UserCreated);
+    }
+}
