@@ -27,7 +27,7 @@ namespace QuareRix.StalcraftClan
         public static string StalcraftClanTitle(string? pageTitle, int pageNumber = 0, bool fullTitle = true)
             => BuildDefaultAppTitle(pageTitle, AppInfo.Name, pageNumber, fullTitle ? "Stalcraft Clan & Player Finder" : null!);
 
-        public static string AdminPanelTitle(string? pageTitle, int pageNumber = 0)
+        public static string AdminPanelTitle(string? pageTitle = null, int pageNumber = 0)
             => BuildDefaultAppTitle(pageTitle, AppInfo.Name, pageNumber, "Admin Panel");
 
         public static string LeaderboardsTitle(string category, StalcraftRegion regions, bool fullTitle = true)
@@ -40,7 +40,7 @@ namespace QuareRix.StalcraftClan
                 if (category is not null)
                 {
                     _builder.Append(category);
-                    if (regions != StalcraftRegion.None)
+                    if (regions != StalcraftRegion.Unknown)
                     {
                         _builder.Append(" on ");
                         // Several regions are listed by their set flag values joined with " + ".

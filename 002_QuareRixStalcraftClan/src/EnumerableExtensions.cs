@@ -27,7 +27,7 @@ public static class EnumerableExtensions
     /// Two null sequences count as equal, and exactly one null counts as unequal.
     /// </summary>
     public static bool Same<TSource>([AllowNull] this IEnumerable<TSource> first, [AllowNull] IEnumerable<TSource> second,
-        IEqualityComparer<TSource>? comparer, bool ignoreElementsOrder = false)
+        IEqualityComparer<TSource>? comparer, bool ignoreOrder = false)
     {
         if (first == null && second == null)
             return true;
@@ -38,13 +38,13 @@ public static class EnumerableExtensions
 
         comparer ??= EqualityComparer<TSource>.Default;
 
-        return (!ignoreElementsOrder) ? first!.SequenceEqual(second!, comparer)
+        return (!ignoreOrder) ? first!.SequenceEqual(second!, comparer)
             : first!.Count() == second!.Count() && first.All(i => second!.Contains(i, comparer));
     }
 
     public static bool Same<TSource>([AllowNull] this IEnumerable<TSource> first, [AllowNull] IEnumerable<TSource> second,
-        bool ignoreElementsOrder = false)
-        => first.Same(second, null, ignoreElementsOrder);
+        bool ignoreOrder = false)
+        => first.Same(second, null, ignoreOrder);
 
     public static bool IsSubsetOf<TSource>([AllowNull] this IEnumerable<TSource> first, [AllowNull] IEnumerable<TSource> second, 
         IEqualityComparer<TSource>? comparer)

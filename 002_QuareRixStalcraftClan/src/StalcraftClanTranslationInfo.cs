@@ -74,7 +74,7 @@ public sealed class StalcraftClanTranslationInfo : IReadOnlyDictionary<string, s
     /// Equality ignores order and compares key and value pairs only.
     /// </summary>
     public bool Equals(IReadOnlyDictionary<string, string>? other)
-        => other != null && _translations.Same(other, ignoreElementsOrder: true);
+        => other != null && _translations.Same(other, ignoreOrder: true);
 
     /// <summary>
     /// This hashes the dictionary reference, so two equal instances with different dictionaries can

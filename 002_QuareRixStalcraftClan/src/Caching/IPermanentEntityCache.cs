@@ -19,4 +19,7 @@ namespace QuareRix.StalcraftClan.Caching
         void Remove(TKey key);
         void Remove(IEnumerable<TKey> keys);
     }
+
+    /// <summary> Permanent cache keyed by object. </summary>
+    public interface IPermanentEntityCache<TEntity> : IPermanentEntityCache<object, TEntity> { }
 }

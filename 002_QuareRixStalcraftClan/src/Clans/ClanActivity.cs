@@ -6,26 +6,34 @@ using System.Linq;
 namespace QuareRix.StalcraftClan.Clans
 {
     /// <summary>
+    /// Each activity is one bit, so a clan can combine several. A new member needs the next unused
+    /// bit, must be added to All, and needs a stable query-string value.
+    /// </summary>
+    /// <remarks>
     /// Bit flags, so a clan can list several activities at once. Each member but None and All must
     /// hold exactly one distinct bit, or the query encoding and the set-flag listing fall apart.
-    /// </summary>
+    /// </remarks>
+    [Flags]
     public enum ClanActivity
     {
-        None = 0,
-        ClanWars = 1 << 0,
-        OpenWorldPvP = 1 << 1,
-        Backwater = 1 << 2,
-        SessionBattles = 1 << 3,
-        Farming = 1 << 4,
-        ArtifactHunting = 1 << 5,
-        Camping = 1 << 6,
-        CommunityCompetitions = 1 << 7,
-        NewPlayerHelp = 1 << 8,
+        /// <summary>
+        /// None and All are not single activities, so they have no query-string value.
+        /// </summary>
+        [NoQueryStringValue] None = 0,
+        [QueryStringValue("clanWars"), DisplayName("Clan Wars")] ClanWars = 1 << 0,
+        [QueryStringValue("openWorldPvP"), DisplayName("Open World PvP")] OpenWorldPvP = 1 << 1,
+        [QueryStringValue("backwater"), DisplayName("Backwater")] Backwater = 1 << 2,
+        [QueryStringValue("sessionBattles"), DisplayName("Session Battles")] SessionBattles = 1 << 3,
+        [QueryStringValue("farmingPvE"), DisplayName("PvE Farming")] Farming = 1 << 4,
+        [QueryStringValue("artifacts"), DisplayName("Artifact Hunting")] ArtifactHunting = 1 << 5,
+        [QueryStringValue("campingPvP"), DisplayName("PvP Camping")] Camping = 1 << 6,
+        [QueryStringValue("communityEvents"), DisplayName("Community Competitions")] CommunityCompetitions = 1 << 7,
+        [QueryStringValue("newPlayerHelp"), DisplayName("New Player Help")] NewPlayerHelp = 1 << 8,
         /// <summary>
         /// The union of all nine single bits, 511. A new member has to be added here too, or
         /// selecting everything will leave it out.
         /// </summary>
-        All = ClanWars | OpenWorldPvP | Farming | ArtifactHunting | Backwater | SessionBattles | Camping | CommunityCompetitions | NewPlayerHelp
+        [NoQueryStringValue] All = ClanWars | OpenWorldPvP | Farming | ArtifactHunting | Backwater | SessionBattles | Camping | CommunityCompetitions | NewPlayerHelp
     }
 
     public static class ClanActivityExtensions

@@ -9,9 +9,13 @@ namespace QuareRix.StalcraftClan.Clans
     /// </summary>
     public enum ClanBanType
     {
+        [DisplayName("Global Ban"), DescriptionText("This clan will not be accessible on the website, and it will not appear on clans list.")]
         Global = 1,
+        [DisplayName("Editing Information"), DescriptionText("This clan is accessible, but editing of clan information has been blocked.")]
         AnyEditing = 2,
+        [DisplayName("Gaining Views"), DescriptionText("This clan is accessible, but its views (popularity) will not be counted.")]
         Views = 3,
+        [DisplayName("Displaying Description"), DescriptionText("This clan is accessible, but its description will be hidden.")]
         DisplayingDescription = 4
     }
 

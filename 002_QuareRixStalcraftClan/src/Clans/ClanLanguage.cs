@@ -7,6 +7,7 @@ namespace QuareRix.StalcraftClan.Clans;
 [Flags]
 public enum ClanLanguage : long
 {
+    None = 0,
     English = 1,
     Russian = 1 << 1,
     Ukrainian = 1 << 2,

@@ -9,12 +9,23 @@ namespace QuareRix.StalcraftClan.Clans
     /// Bit flags, so a search can accept several recruitment states at once. Unknown is 0 and Any
     /// is 7, the union of the three single bits.
     /// </summary>
+    /// <remarks>
+    /// Flags, so a search filter can ask for several recruitment states at once.
+    /// </remarks>
+    [Flags]
     public enum ClanRecruitment
     {
+        [DisplayName("Not Specified"), DescriptionText("We have no information whether this clan is currently recruiting. :("), QueryStringValue("unknown")]
         Unknown = 0,
+        [DisplayName("Recruitment Closed"), DescriptionText("Recruitment closed."), QueryStringValue("closed")]
         Closed = 1 << 0,
+        [DisplayName("Invite Only"), DescriptionText("This clan is invite-only."), QueryStringValue("inviteOnly")]
         InviteOnly = 1 << 1,
+        [DisplayName("Actively Recruiting"), DescriptionText("This clan is actively recruiting!"), QueryStringValue("active")]
         Active = 1 << 2,
+        /// <summary>
+        /// Combines every state, so a filter with this value matches any clan.
+        /// </summary>
         Any = Closed | InviteOnly | Active
     }
 

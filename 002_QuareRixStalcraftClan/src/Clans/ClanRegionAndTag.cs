@@ -26,6 +26,18 @@ namespace QuareRix.StalcraftClan.Clans
         public string Tag { get; }
 
         /// <summary>
+        /// Initializes new instance of <see cref="ClanRegionAndTag"/>.
+        /// </summary>
+        /// <param name="region">Server region of the clan.</param>
+        /// <param name="tag">Unique tag of the clan.</param>
+        [JsonConstructor]
+        public ClanRegionAndTag(StalcraftRegion region, string tag)
+        {
+            this.Region = region;
+            this.Tag = tag;
+        }
+
+        /// <summary>
         /// Initializes new instance of <see cref="ClanRegionAndTag"/> from a <see cref="ILinkableClan"/>.
         /// </summary>
         /// <param name="clan">Clan to construct new object from.</param>

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace QuareRix.StalcraftClan.DeadTime
 {
     /// <summary>Summary of dead time subscriptions</summary>

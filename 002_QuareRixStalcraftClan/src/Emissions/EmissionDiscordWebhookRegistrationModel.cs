@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using QuareRix.StalcraftClan.Utilities.Discord;
 
 namespace QuareRix.StalcraftClan.Emissions

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace QuareRix.StalcraftClan.Emissions
 {
     /// <summary>Summary of emissions stored</summary>

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using QuareRix.StalcraftClan.StalcraftAPI.Serialization;
-using QuareRix.StalcraftClan.Utilities.Caching;
 using QuareRix.StalcraftClan.Utilities.Serialization;
 
 namespace QuareRix.StalcraftClan.Items

@@ -9,6 +9,8 @@ namespace QuareRix.StalcraftClan.Security
 		public string ClientSecret { get; set; }
 		/// <summary>OAuth scopes.</summary>
 		public string[] Scopes { get; set; } = new string[] { "identify", "guilds" };
+		/// <summary>URL of the OAuth authorization page.</summary>
+		public string AuthorizeURL { get; set; } = "https://discord.com/oauth2/authorize";
 		/// <summary>URL to the OAuth code callback.</summary>
 		public string RedirectURL { get; set; } = AppInfo.URL + "/login/oauth";
 	}

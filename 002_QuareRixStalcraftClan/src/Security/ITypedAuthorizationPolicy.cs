@@ -8,3 +8,11 @@ public interface ITypedAuthorizationPolicy<in TResource>
 {
     Task<TypedAuthorizationResult> EvaluateAsync(TResource resource, CancellationToken cancellationToken = default);
 }
+
+/// <summary>
+/// Policy that needs no resource.
+/// </summary>
+public interface ITypedAuthorizationPolicy
+{
+    Task<TypedAuthorizationResult> EvaluateAsync(CancellationToken cancellationToken = default);
+}

@@ -300,9 +300,9 @@ namespace QuareRix.StalcraftClan.Security
 			if (!string.IsNullOrWhiteSpace(this.UserAgent))
 				queryParams.Add(new QueryStringParam(nameof(this.UserAgent), this.UserAgent));
 			if (this.After != null)
-				queryParams.Add(new QueryStringParam(nameof(this.After), new UnixTimestamp(this.After.Value)));
+				queryParams.Add(new QueryStringParam(nameof(this.After), this.After.Value));
 			if (this.Before != null)
-				queryParams.Add(new QueryStringParam(nameof(this.Before), new UnixTimestamp(this.Before.Value)));
+				queryParams.Add(new QueryStringParam(nameof(this.Before), this.Before.Value));
 			// An address is added only if it parses as an IP address. Invalid text is left out
 			// rather than sent.
 			if (!string.IsNullOrWhiteSpace(this.Address) && IPAddress.TryParse(this.Address, out _))

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Converters;
 using QuareRix.StalcraftClan.Characters;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.StalcraftAPI.Serialization;
-using QuareRix.StalcraftClan.Web;
 
 namespace QuareRix.StalcraftClan.StalcraftAPI
 {

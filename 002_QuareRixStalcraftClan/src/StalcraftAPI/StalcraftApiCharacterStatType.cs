@@ -3,14 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 namespace QuareRix.StalcraftClan.StalcraftAPI;
 
 // https://eapi.stalcraft.net/docs#/Character/getCharacterStats
-public enum StalcraftApiStatType
-{
-    Integer,
-    Decimal,
-    Date,
-    Duration
-}
-
 public static class StalcraftApiStatTypeExtensions
 {
     public static string ToStringFast(this StalcraftApiStatType value) => AsString(value);

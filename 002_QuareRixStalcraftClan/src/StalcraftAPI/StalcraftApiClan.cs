@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.StalcraftAPI.Serialization;
-using QuareRix.StalcraftClan.Web;
 
 namespace QuareRix.StalcraftClan.StalcraftAPI
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using QuareRix.StalcraftClan.Clans;
-using QuareRix.StalcraftClan.Web;
 
 namespace QuareRix.StalcraftClan.StalcraftAPI
 {

@@ -9,7 +9,7 @@ namespace QuareRix.StalcraftClan.StalcraftAPI
 	/// <summary>
 	/// Item data fetched from the API; cached by its ID.
 	/// </summary>
-	[PrerenderingJsonConverter<StalcraftApiItemListing>]
+	[PrerenderingJsonConverter<StalcraftApiItem>]
 	public sealed class StalcraftApiItem : ICacheableEntity<string>
 	{
 		[JsonProperty("id")]

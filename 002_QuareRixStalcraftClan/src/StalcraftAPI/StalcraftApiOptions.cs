@@ -9,6 +9,7 @@ public sealed class StalcraftApiOptions
 
     public string ClientID { get; set; }
     public string ClientSecret { get; set; }
+    public string AuthorizeUrl { get; set; } = "https://exbo.net/oauth/authorize";
     public string RedirectUri { get; set; } = "http://localhost:5114/login/oauth";
     public string[] Scopes { get; set; } = Array.Empty<string>();
     public string GitHubWebhookSecret { get; set; } = "<github-webhook-secret>";

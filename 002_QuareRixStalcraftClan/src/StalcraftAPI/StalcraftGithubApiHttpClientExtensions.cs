@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using QuareRix.StalcraftClan.Items;
-using QuareRix.StalcraftClan.Web;
 
 namespace QuareRix.StalcraftClan.StalcraftAPI
 {

@@ -5,9 +5,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Options;
 using MudBlazor;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.UI.Users;
 using QuareRix.StalcraftClan.UI.Utilities;
-using QuareRix.StalcraftClan.Users;
 
 namespace QuareRix.StalcraftClan.UI.Components
 {

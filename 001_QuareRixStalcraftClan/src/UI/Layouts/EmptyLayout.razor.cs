@@ -7,8 +7,8 @@ using QuareRix.StalcraftClan.UI.Components.Common.Meta;
 namespace QuareRix.StalcraftClan.UI.Layouts
 {
 	/// <summary>
-	/// This is the outermost layout. It supplies page meta and the theme, dialog and snackbar
-	/// providers to every layout nested in it.
+	/// This is the outermost layout. It supplies page meta and the theme, dialog, snackbar and
+	/// popover providers to every layout nested in it.
 	/// </summary>
 	public class EmptyLayout : LayoutComponentBase
 	{
@@ -36,7 +36,10 @@ namespace QuareRix.StalcraftClan.UI.Layouts
 			builder.OpenComponent<MudSnackbarProvider>(5);
 			builder.CloseComponent();
 
-			builder.AddContent(6, Body);
+			builder.OpenComponent<MudPopoverProvider>(6);
+			builder.CloseComponent();
+
+			builder.AddContent(7, Body);
 		}
 
 		/// <summary>
@@ -52,9 +55,9 @@ namespace QuareRix.StalcraftClan.UI.Layouts
 
 		private void InitDefaultTheme()
 		{
-			// This is a local function, so Palette and PaletteDark each get their own instance
+			// This is a local function, so PaletteLight and PaletteDark each get their own instance
 			// instead of sharing one object.
-			PaletteDark BuildDefaultPalette() => new PaletteDark()
+			T BuildDefaultPalette<T>() where T : Palette, new() => new T()
 			{
 				Secondary = Colors.DeepOrange.Accent2,
 				SecondaryDarken = Colors.DeepOrange.Accent4,
@@ -67,8 +70,8 @@ namespace QuareRix.StalcraftClan.UI.Layouts
 				{
 					DrawerWidthRight = "320px"
 				},
-				Palette = BuildDefaultPalette(),
-				PaletteDark = BuildDefaultPalette(),
+				PaletteLight = BuildDefaultPalette<PaletteLight>(),
+				PaletteDark = BuildDefaultPalette<PaletteDark>(),
 				Typography = new Typography()
 				{
 					H1 = new H1 { FontSize = "28px", FontWeight = 700 },

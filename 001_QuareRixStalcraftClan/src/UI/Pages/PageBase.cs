@@ -14,7 +14,7 @@ namespace QuareRix.StalcraftClan.UI.Pages
 	/// Base for pages that react to login and logout and manage a loading flag. Event handlers are
 	/// attached only when rendering on the client and detached in Dispose.
 	/// </summary>
-	public abstract class PageBase : TypedPrerenderingComponent, IDisposable
+	public abstract class PageBase : MultiPrerenderingComponent, IDisposable
 	{
 		protected bool Loading { get; private set; } = true;
 

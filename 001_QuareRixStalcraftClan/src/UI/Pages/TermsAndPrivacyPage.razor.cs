@@ -1,6 +1,5 @@
 using MudBlazor;
 using QuareRix.StalcraftClan.UI.Utilities;
-using QuareRix.StalcraftClan.Security.Requirements;
 using QuareRix.StalcraftClan.Security;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -59,8 +58,7 @@ namespace QuareRix.StalcraftClan.UI.Pages
 
         /// <summary>
         /// The default of true means both panels open on first render. It is passed to each panel's
-        /// IsInitiallyExpanded, so changing it later only affects panels that have not yet been
-        /// created.
+        /// Expanded, so changing it later also opens or closes the panels already created.
         /// </summary>
         [Parameter]
         public bool ExpandInitially { get; set; } = true;
@@ -350,7 +348,7 @@ namespace QuareRix.StalcraftClan.UI.Pages
         {
             builder.OpenComponent<MudExpansionPanel>(sequence);
             builder.AddComponentParameter(sequence + 1, "id", id);
-            builder.AddComponentParameter(sequence + 2, "IsInitiallyExpanded", ExpandInitially);
+            builder.AddComponentParameter(sequence + 2, "Expanded", ExpandInitially);
             builder.AddComponentParameter(sequence + 3, "Text", text);
             builder.AddAttribute(sequence + 4, "ChildContent", content);
             builder.CloseComponent();

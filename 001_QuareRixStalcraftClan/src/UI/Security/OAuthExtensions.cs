@@ -13,6 +13,6 @@ public static class DiscordLoginRedirectExtensions
 
 public static class ExboLoginRedirectExtensions
 {
-    public static Task RedirectAsync(this IDiscordLoginRedirect service, CancellationToken cancellationToken = default)
+    public static Task RedirectAsync(this IExboLoginRedirect service, CancellationToken cancellationToken = default)
         => service.RedirectAsync(new OAuthRedirectContext(), cancellationToken);
 }

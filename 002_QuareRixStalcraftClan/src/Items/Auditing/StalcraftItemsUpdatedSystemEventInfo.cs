@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using QuareRix.StalcraftClan.Utilities.Auditing;
 using QuareRix.StalcraftClan.Utilities.Serialization;
 

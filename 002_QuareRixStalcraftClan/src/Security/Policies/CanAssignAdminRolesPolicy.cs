@@ -1,4 +1,3 @@
-using QuareRix.StalcraftClan.Authentication;
 
 namespace QuareRix.StalcraftClan.Security.Policies
 {

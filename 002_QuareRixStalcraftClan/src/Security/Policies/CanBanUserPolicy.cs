@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using QuareRix.StalcraftClan.Authentication;
 
 namespace QuareRix.StalcraftClan.Security.Policies
 {

@@ -46,7 +46,7 @@ public sealed class StalcraftGithubApiHttpClient : IStalcraftGithubApiHttpClient
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, url);
         try
         {
-            return await this._client.SendJsonAsync<TResponse>(request, cancellationToken: cancellationToken).ConfigureAwait(false);
+            return await this._client.SendJsonAsync<TResponse>(request, data: null, cancellationToken: cancellationToken).ConfigureAwait(false);
         }
         catch (DetailedHttpRequestException ex) when (ex.ShouldHandleAsStalcraftApiException(false))
         {

@@ -11,21 +11,21 @@ public static class SystemEventDiscriminators
         /// <summary>
         /// Gives "SystemEvent:Characters:CharactersRefreshed".
         /// </summary>
-        public const string CharactersRefreshed = nameof(SystemEvent) + ":" + nameof(Characters) + ":" + nameof(Characters.CharactersRefreshed);
+        public const string CharactersRefreshed = "SystemEvent" + ":" + nameof(Characters) + ":" + nameof(Characters.CharactersRefreshed);
     }
 
     public static class Clans
     {
-        public const string ClansImported = nameof(SystemEvent) + ":" + nameof(Clans) + ":" + nameof(Clans.ClansImported);
+        public const string ClansImported = "SystemEvent" + ":" + nameof(Clans) + ":" + nameof(Clans.ClansImported);
     }
 
     public static class Items
     {
-        public const string ItemsUpdated = nameof(SystemEvent) + ":" + nameof(Items) + ":" + nameof(Items.ItemsUpdated);
+        public const string ItemsUpdated = "SystemEvent" + ":" + nameof(Items) + ":" + nameof(Items.ItemsUpdated);
     }
 
     public static class Security
     {
-        public const string UserCreated = nameof(SystemEvent) + ":" + nameof(Security) + ":" + nameof(Security.UserCreated);
+        public const string UserCreated = "SystemEvent" + ":" + nameof(Security) + ":" + nameof(Security.UserCreated);
     }
 }

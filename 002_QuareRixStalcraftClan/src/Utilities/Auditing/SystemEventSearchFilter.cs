@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using QuareRix.StalcraftClan.Utilities.Serialization;
-using QuareRix.StalcraftClan.Web;
 
 namespace QuareRix.StalcraftClan.Utilities.Auditing
 {

@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;using QuareRix.StalcraftClan.StalcraftAPI.Serialization;using QuareRix.StalcraftClan.Utilities.Discord.Serialization;
+using QuareRix.Utilities.Time.JsonNet;
+using QuareRix.Utilities.UniqueIDs;
 
 namespace QuareRix.StalcraftClan.Utilities.Serialization;
 /// <summary>Json.NET Configuration.</summary>

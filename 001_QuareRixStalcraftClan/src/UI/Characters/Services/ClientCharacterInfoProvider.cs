@@ -5,7 +5,7 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareRix.StalcraftClan.Characters;
-using QuareRix.StalcraftClan.Characters.Requests;
+using QuareRix.StalcraftClan.Utilities;
 using QuareRix.StalcraftClan.UI.Utilities.API;
 
 namespace QuareRix.StalcraftClan.UI.Characters.Services

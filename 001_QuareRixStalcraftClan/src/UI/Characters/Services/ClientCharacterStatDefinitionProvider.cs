@@ -48,7 +48,7 @@ namespace QuareRix.StalcraftClan.UI.Characters.Services
         }
 
         public Task<IEnumerable<StalcraftApiCharacterStatDefinition>> GetApiCharacterStatDefinitionsAsync(CancellationToken cancellationToken = default)
-            => this._apiClient.GetCharacterStatDefinitionsAsync(StalcraftRegion.global, cancellationToken);
+            => this._apiClient.GetCharacterStatDefinitionsAsync(StalcraftRegion.Global, cancellationToken);
 
         public async Task<IEnumerable<CharacterStatDefinition>> GetAllStatDefinitionsAsync(CancellationToken cancellationToken = default)
         {

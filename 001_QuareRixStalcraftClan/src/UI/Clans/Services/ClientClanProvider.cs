@@ -149,7 +149,7 @@ namespace QuareRix.StalcraftClan.UI.Clans.Services
         /// Does nothing if the clan is not already cached by ID, so no partial entry is created
         /// from settings data.
         /// </summary>
-        private void ReplaceResourceVersion(IClan clan, Guid resourceVersion)
+        private void ReplaceResourceVersion(IIdentifiable clan, Guid resourceVersion)
         {
             if (clan == null)
                 return;

@@ -142,7 +142,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
             // The per-region breakdown sits in a collapsed panel, so the summary rows stay short.
             builder.OpenComponent<MudExpansionPanels>(4);
             builder.AddComponentParameter(5, "Dense", true);
-            builder.AddComponentParameter(6, "DisableGutters", true);
+            builder.AddComponentParameter(6, "Gutters", false);
             builder.AddComponentParameter(7, "Square", true);
             builder.AddComponentParameter(8, "Elevation", 0);
             builder.AddComponentParameter(9, "Class", "mx-0");
@@ -150,7 +150,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
             {
                 panels.OpenComponent<MudExpansionPanel>(0);
                 panels.AddComponentParameter(1, "Dense", true);
-                panels.AddComponentParameter(2, "DisableGutters", true);
+                panels.AddComponentParameter(2, "Gutters", false);
                 panels.AddComponentParameter(3, "Text", "Details");
                 panels.AddAttribute(4, "ChildContent", (RenderFragment)(panel =>
                 {

@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using QuareRix.StalcraftClan.ApiClient;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.UI.Router;
 using QuareRix.StalcraftClan.UI.Utilities;
 
 namespace QuareRix.StalcraftClan.UI.Components.Admin;
@@ -250,7 +248,7 @@ public class DashboardClansBox : ComponentBase
                 // card.
                 __builder3.OpenComponent<global::MudBlazor.MudExpansionPanels>(97);
                 __builder3.AddComponentParameter(98, "Dense", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                __builder3.AddComponentParameter(99, "DisableGutters", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                __builder3.AddComponentParameter(99, "Gutters", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                 __builder3.AddComponentParameter(100, "Square", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                 __builder3.AddComponentParameter(101, "Elevation", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
                 __builder3.AddComponentParameter(102, "Class", (object)"mx-0");
@@ -258,7 +256,7 @@ public class DashboardClansBox : ComponentBase
                 {
                     __builder4.OpenComponent<global::MudBlazor.MudExpansionPanel>(104);
                     __builder4.AddComponentParameter(105, "Dense", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                    __builder4.AddComponentParameter(106, "DisableGutters", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder4.AddComponentParameter(106, "Gutters", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                     __builder4.AddComponentParameter(107, "Text", (object)"Per-Region");
                     __builder4.AddAttribute(108, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                     {

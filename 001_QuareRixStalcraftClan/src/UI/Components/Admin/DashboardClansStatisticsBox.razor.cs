@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Globalization;
-using QuareRix.StalcraftClan.Localization;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Common;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.DeadTime;
-using QuareRix.StalcraftClan.Localization;
 using QuareRix.StalcraftClan.UI.Utilities;
 
 namespace QuareRix.StalcraftClan.UI.Components.Admin
@@ -90,7 +89,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                     // stays compact until it is opened.
                     stack.OpenComponent<MudExpansionPanels>(37);
                     stack.AddComponentParameter(38, "Dense", true);
-                    stack.AddComponentParameter(39, "DisableGutters", true);
+                    stack.AddComponentParameter(39, "Gutters", false);
                     stack.AddComponentParameter(40, "Square", true);
                     stack.AddComponentParameter(41, "Elevation", 0);
                     stack.AddComponentParameter(42, "Class", "mx-0");
@@ -98,7 +97,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                     {
                         panels.OpenComponent<MudExpansionPanel>(44);
                         panels.AddComponentParameter(45, "Dense", true);
-                        panels.AddComponentParameter(46, "DisableGutters", true);
+                        panels.AddComponentParameter(46, "Gutters", false);
                         panels.AddComponentParameter(47, "Text", "Per-Region");
                         panels.AddAttribute(48, "ChildContent", (RenderFragment)(panel =>
                         {

@@ -55,7 +55,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                     // in this fragment stay distinct.
                     stack.OpenComponent<MudExpansionPanels>(2);
                     stack.AddComponentParameter(3, "Dense", true);
-                    stack.AddComponentParameter(4, "DisableGutters", true);
+                    stack.AddComponentParameter(4, "Gutters", false);
                     stack.AddComponentParameter(5, "Square", true);
                     stack.AddComponentParameter(6, "Elevation", 0);
                     stack.AddComponentParameter(7, "Class", "mx-0");
@@ -63,7 +63,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                     {
                         panels.OpenComponent<MudExpansionPanel>(0);
                         panels.AddComponentParameter(1, "Dense", true);
-                        panels.AddComponentParameter(2, "DisableGutters", true);
+                        panels.AddComponentParameter(2, "Gutters", false);
                         panels.AddComponentParameter(3, "Text", "Per-Region");
                         // The method group is cast to RenderFragment so the table is built only
                         // when the panel renders its content.

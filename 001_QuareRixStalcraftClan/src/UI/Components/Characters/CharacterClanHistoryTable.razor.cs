@@ -11,7 +11,7 @@ using MudBlazor;
 using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
-using QuareRix.StalcraftClan.UI.Rendering;
+using QuareRix.StalcraftClan.UI.Components.Rendering;
 
 namespace QuareRix.StalcraftClan.UI.Components.Characters
 {

@@ -40,10 +40,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
             builder.AddComponentParameter(2, "Spacing", 3);
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(outer =>
             {
-                outer.OpenComponent<MudChip>(4);
+                outer.OpenComponent<MudChip<string>>(4);
                 outer.AddComponentParameter(5, "Color", Color.Success);
                 outer.AddComponentParameter(6, "Variant", Variant.Text);
-                outer.AddComponentParameter(7, "DisableRipple", true);
+                outer.AddComponentParameter(7, "Ripple", false);
                 outer.AddComponentParameter(8, "Size", Size.Large);
                 outer.AddComponentParameter(9, "Text", Achievement.Points.ToString());
                 outer.AddComponentParameter(10, "Style", "min-width:25px");

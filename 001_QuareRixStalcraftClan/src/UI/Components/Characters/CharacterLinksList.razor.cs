@@ -55,12 +55,11 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
             builder.AddComponentParameter(2, nameof(MudPaper.Class), "d-flex flex-column justify-space-between h-100 popular-characters-list");
             builder.AddAttribute(3, nameof(MudPaper.ChildContent), (RenderFragment)(paperContent =>
             {
-                paperContent.OpenComponent<MudList>(4);
+                paperContent.OpenComponent<MudList<string>>(4);
                 // The list always renders as clickable, even when Clickable is false; that
                 // parameter only decides whether OnCharacterClick navigates.
-                paperContent.AddComponentParameter(5, nameof(MudList.Clickable), true);
-                paperContent.AddComponentParameter(6, nameof(MudList.Dense), true);
-                paperContent.AddAttribute(7, nameof(MudList.ChildContent), (RenderFragment)(listContent =>
+                paperContent.AddComponentParameter(6, nameof(MudList<string>.Dense), true);
+                paperContent.AddAttribute(7, nameof(MudList<string>.ChildContent), (RenderFragment)(listContent =>
                 {
                     // A null, empty or whitespace Title renders no subheader at all rather than an
                     // empty one.
@@ -86,16 +85,16 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                         // throwing.
                         foreach (CharacterLinkInfo character in Characters ?? Enumerable.Empty<CharacterLinkInfo>())
                         {
-                            listContent.OpenComponent<MudListItem>(17);
+                            listContent.OpenComponent<MudListItem<string>>(17);
                             // Default is prevented on click so navigation goes only through
                             // NavigationManager in OnCharacterClick.
-                            listContent.AddComponentParameter(18, nameof(MudListItem.OnClickHandlerPreventDefault), true);
-                            listContent.AddComponentParameter(19, nameof(MudListItem.OnClick),
+                            listContent.AddComponentParameter(18, nameof(MudListItem<string>.OnClickPreventDefault), true);
+                            listContent.AddComponentParameter(19, nameof(MudListItem<string>.OnClick),
                                 EventCallback.Factory.Create<MouseEventArgs>(this, () => OnCharacterClick(character)));
                             // The cast to bool? is needed because the parameter is nullable; a
                             // plain bool would not match its type when set by name.
-                            listContent.AddComponentParameter(20, nameof(MudListItem.Dense), (bool?)true);
-                            listContent.AddAttribute(21, nameof(MudListItem.ChildContent), (RenderFragment)(itemContent =>
+                            listContent.AddComponentParameter(20, nameof(MudListItem<string>.Dense), (bool?)true);
+                            listContent.AddAttribute(21, nameof(MudListItem<string>.ChildContent), (RenderFragment)(itemContent =>
                             {
                                 itemContent.OpenComponent<MudStack>(22);
                                 itemContent.AddComponentParameter(23, nameof(MudStack.Row), true);

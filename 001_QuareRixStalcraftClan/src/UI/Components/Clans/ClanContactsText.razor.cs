@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Logging;
 using MudBlazor;
 using MudBlazor.Utilities;
-using QuareRix.StalcraftClan.Script;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Utilities;

@@ -91,8 +91,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
                 card.OpenComponent<MudCardContent>(25);
                 card.AddAttribute(26, "ChildContent", (RenderFragment)(content =>
                 {
-                    content.OpenComponent<MudList>(27);
-                    content.AddComponentParameter(28, "Clickable", true);
+                    content.OpenComponent<MudList<string>>(27);
                     content.AddComponentParameter(29, "Class", "pt-0");
                     content.AddAttribute(30, "ChildContent", (RenderFragment)(list =>
                     {

@@ -54,10 +54,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<MudListItem>(0);
+            builder.OpenComponent<MudListItem<string>>(0);
             // The list item's default click behaviour is suppressed, so OnClick performs the
             // navigation for a click anywhere on the row, not only on the link.
-            builder.AddComponentParameter(1, "OnClickHandlerPreventDefault", true);
+            builder.AddComponentParameter(1, "OnClickPreventDefault", true);
             builder.AddComponentParameter(2, "Dense", true);
             builder.AddComponentParameter(3, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClick));
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(item =>

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using QuareRix.StalcraftClan.ApiClient.Emissions;
 using QuareRix.StalcraftClan.Globalization;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Common;

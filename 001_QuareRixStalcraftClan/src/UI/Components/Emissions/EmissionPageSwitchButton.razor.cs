@@ -50,7 +50,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             builder.AddComponentParameter(2, "Variant", ButtonVariant);
             // Ripple is turned off on the current page's button because clicking it does not
             // navigate.
-            builder.AddComponentParameter(3, "DisableRipple", _isCurrent);
+            builder.AddComponentParameter(3, "Ripple", !_isCurrent);
             builder.AddComponentParameter(4, "StartIcon", StartIcon);
             builder.AddComponentParameter(5, "IconColor", IconColor);
             builder.AddComponentParameter(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClickAsync));

@@ -186,13 +186,13 @@ namespace QuareRix.StalcraftClan.UI.Components.Guides
             // empty chip.
             if (!string.IsNullOrWhiteSpace(TagText))
             {
-                line.OpenComponent<MudChip>(33);
-                line.AddAttribute(34, nameof(MudChip.Color), Color.Surface);
-                line.AddAttribute(35, nameof(MudChip.DisableRipple), true);
-                line.AddAttribute(36, nameof(MudChip.Size), Size.Small);
-                line.AddAttribute(37, nameof(MudChip.Variant), Variant.Filled);
-                line.AddAttribute(38, nameof(MudChip.Class), "ml-1");
-                line.AddAttribute(39, nameof(MudChip.ChildContent), (RenderFragment)(chip => chip.AddContent(40, TagText)));
+                line.OpenComponent<MudChip<string>>(33);
+                line.AddAttribute(34, nameof(MudChip<string>.Color), Color.Surface);
+                line.AddAttribute(35, nameof(MudChip<string>.Ripple), false);
+                line.AddAttribute(36, nameof(MudChip<string>.Size), Size.Small);
+                line.AddAttribute(37, nameof(MudChip<string>.Variant), Variant.Filled);
+                line.AddAttribute(38, nameof(MudChip<string>.Class), "ml-1");
+                line.AddAttribute(39, nameof(MudChip<string>.ChildContent), (RenderFragment)(chip => chip.AddContent(40, TagText)));
                 line.CloseComponent();
             }
         }

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Logging;
 using QuareRix.StalcraftClan.UI.Components.Common.Meta;
-using QuareRix.StalcraftClan.UI.Components.Common.Search;
 using QuareRix.StalcraftClan.UI.Layouts;
 using QuareRix.StalcraftClan.Utilities.Auditing;
 

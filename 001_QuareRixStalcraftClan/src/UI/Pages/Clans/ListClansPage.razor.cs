@@ -1,15 +1,10 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using System.Web;
-using QuareRix.StalcraftClan.Models;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.UI.Dialogs;
-using QuareRix.StalcraftClan.UI.Routing;
 using QuareRix.StalcraftClan.UI.Services;
-using QuareRix.StalcraftClan.UI.Services.ErrorHandling.Exceptions;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Utilities;
-using QuareRix.StalcraftClan.Utilities.ApiClient;
 using QuareRix.StalcraftClan.Utilities.ClientPreferences;
 
 namespace QuareRix.StalcraftClan.UI.Pages.Clans

@@ -1,30 +1,10 @@
 using Microsoft.AspNetCore.Components;
-using QuareRix.StalcraftClan.UI.Models;
 using QuareRix.StalcraftClan.UI.Utilities;
-using QuareRix.StalcraftClan.UI.Components.Tables.StalcraftClan;
-using QuareRix.StalcraftClan.UI.Components.Tables;
-using QuareRix.StalcraftClan.UI.Filtering;
-using QuareRix.StalcraftClan.UI.Extensions;
-using QuareRix.StalcraftClan.StalcraftApi;
-using QuareRix.StalcraftClan.DataModels.StalcraftClan;
-using QuareRix.StalcraftClan.ClansService.Integration;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.ClanManagement.Errors;
 using MudBlazor;
 using System.Web;
-using QuareRix.StalcraftClan.ClansService;
-using QuareRix.StalcraftClan.ClansService.Errors;
-using QuareRix.StalcraftClan.DataModels;
-using QuareRix.StalcraftClan.UI.Dialogs;
 using QuareRix.StalcraftClan.Utilities;
-using static QuareRix.StalcraftClan.UI.Pages.StatsPage;
-using QuareRix.StalcraftClan.ClanManagement;
-using QuareRix.StalcraftClan.ClanManagement.Extensions;
-using QuareRix.StalcraftClan.Filtering;
-using QuareRix.StalcraftClan.UI.Pages.Statistics.Components;
-using QuareRix.StalcraftClan.DataModels.StalcraftWiki;
 
-using RolesPreferencesProvider = QuareRix.StalcraftClan.Utilities.ClientPreferences.IClientPreferencesProvider<QuareRix.StalcraftClan.UI.Models.RolePreferences>;
 using RegionPreferencesProvider = QuareRix.StalcraftClan.Utilities.ClientPreferences.IClientPreferencesProvider<QuareRix.StalcraftClan.Utilities.ClientPreferences.RegionPreferences>;
 using QuareRix.StalcraftClan.Utilities.ClientPreferences;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI;
-using QuareRix.StalcraftClan.UI.Models;
 using QuareRix.StalcraftClan.UI.Pages.DeadTime;
 using QuareRix.StalcraftClan.UI.Security;
 using QuareRix.StalcraftClan.UI.Utilities;
@@ -81,8 +80,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.DeadTime
             {
                 OAuthRedirectURL = "/dead-time/notifications/discord-webhook/authorize",
                 Scopes = new string[] { "webhook.incoming" },
-                State = new DiscordWebhookOAuthState(selectedRegions: _selectedRegions.GetSetFlagsValues(),
-                                                     redirectUrl: "/dead-time/notifications/discord-webhook")
+                State = new DiscordWebhookOAuthState(regions: _selectedRegions.GetSetFlagsValues(),
+                                                     returnUrl: "/dead-time/notifications/discord-webhook")
                 {
                     PingRoleID = _mentionRoleId,
                     PingEveryone = _mentionEveryone,
@@ -96,7 +95,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.DeadTime
         public bool IsValid()
         {
             // At least one region must be chosen; with none, the Subscribe button stays disabled.
-            if (_selectedRegions == StalcraftRegion.None)
+            if (_selectedRegions == StalcraftRegion.Unknown)
                 return false;
             // discord never has role id with first 16 numbers as 0, so check this too
             if (_mentionRoleId.HasValue && !DiscordIDValidator.IsDiscordIDValid(_mentionRoleId.Value))

@@ -7,7 +7,7 @@ using QuareRix.StalcraftClan.UI.Utilities.API;
 namespace QuareRix.StalcraftClan.UI.Security.Services;
 
 /// <summary>
-/// Client-side sign-in, refresh and logout calls. Every request asks IApiClient to authenticate.
+/// Client-side sign-in, refresh and logout calls. Every request is sent anonymously, so none of them waits on a token refresh.
 /// </summary>
 public sealed class ClientAuthHandler : IAuthHandler
 {
@@ -45,7 +45,7 @@ public sealed class ClientAuthHandler : IAuthHandler
     /// </summary>
     private async Task<TResponse> SendInternalAsync<TResponse>(HttpRequestMessage request, object data, CancellationToken cancellationToken)
     {
-        using HttpResponseMessage response = await _client.SendAsync(request, data, authenticate: true, cancellationToken: cancellationToken).ConfigureAwait(false);
+        using HttpResponseMessage response = await _client.SendAsync(request, data, sendAnonymously: true, cancellationToken: cancellationToken).ConfigureAwait(false);
         return await response.Content.ReadAsJsonAsync<TResponse>(cancellationToken).ConfigureAwait(false);
     }
 }

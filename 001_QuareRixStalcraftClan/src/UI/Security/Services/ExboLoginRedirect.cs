@@ -53,7 +53,7 @@ namespace QuareRix.StalcraftClan.UI.Security.Services
             // Values are URL-encoded, and UrlEncode turns spaces into '+'. Scopes ["a", "b"]
             // therefore become "scope=a+b".
             var flattenedQuery = string.Join('&', query.Select(pair => pair.Key + "=" + HttpUtility.UrlEncode(pair.Value)));
-            string url = "https://exbo.net/oauth/authorize?" + flattenedQuery;
+            string url = _options.AuthorizeUrl + "?" + flattenedQuery;
 
             this._navigation.NavigateTo(url, false, false);
         }

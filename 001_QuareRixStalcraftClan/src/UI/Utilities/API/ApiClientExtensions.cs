@@ -34,7 +34,7 @@ public static class ApiClientExtensions
         return await SendJsonAsync<TResponse>(client, request, null, cancellationToken).ConfigureAwait(false);
     }
 
-    public static async Task<TResponse> PostJsonAsync<TResponse>(this IApiClient client, string url, object data, CancellationToken cancellationToken = default)
+    public static async Task<TResponse> PostJsonAsync<TResponse>(this IApiClient client, string url, object data = null, CancellationToken cancellationToken = default)
     {
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
         return await SendJsonAsync<TResponse>(client, request, data, cancellationToken).ConfigureAwait(false);
@@ -50,13 +50,13 @@ public static class ApiClientExtensions
     /// Returns the response itself for callers that need no body. The request is disposed but the
     /// response is not, so the caller owns it and must dispose it.
     /// </summary>
-    public static async Task<HttpResponseMessage> DeleteJsonAsync(this IApiClient client, string url, object data, CancellationToken cancellationToken = default)
+    public static async Task<HttpResponseMessage> DeleteJsonAsync(this IApiClient client, string url, object data = null, CancellationToken cancellationToken = default)
     {
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, url);
         return await client.SendAsync(request, data, cancellationToken: cancellationToken).ConfigureAwait(false);
     }
 
-    public static async Task<TResponse> DeleteJsonAsync<TResponse>(this IApiClient client, string url, object data, CancellationToken cancellationToken = default)
+    public static async Task<TResponse> DeleteJsonAsync<TResponse>(this IApiClient client, string url, object data = null, CancellationToken cancellationToken = default)
     {
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Delete, url);
         return await SendJsonAsync<TResponse>(client, request, data, cancellationToken).ConfigureAwait(false);

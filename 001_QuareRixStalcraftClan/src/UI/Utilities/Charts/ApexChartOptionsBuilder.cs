@@ -135,7 +135,7 @@ namespace QuareRix.StalcraftClan.UI.Utilities.Charts
                 Colors.Orange.Darken2,
                 Colors.Red.Darken2,
                 Colors.DeepPurple.Darken2,
-                Colors.Grey.Darken2
+                Colors.Gray.Darken2
             };
             return this;
         }

@@ -5,7 +5,6 @@ using MudBlazor;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Globalization;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.UI.Authorization;
 using QuareRix.StalcraftClan.UI.Components.Common;
 using QuareRix.StalcraftClan.UI.Components.Common.InfoFields;
 using QuareRix.StalcraftClan.UI.Utilities;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.UI.Authorization;
 using QuareRix.StalcraftClan.UI.Utilities;
 
 namespace QuareRix.StalcraftClan.UI.Components.Clans.Settings;

@@ -116,10 +116,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
                 card.OpenComponent<MudCardContent>(23);
                 card.AddComponentParameter(24, nameof(MudCardContent.ChildContent), (RenderFragment)(content =>
                 {
-                    content.OpenComponent<MudList>(25);
-                    content.AddComponentParameter(26, nameof(MudList.Clickable), true);
-                    content.AddComponentParameter(27, nameof(MudList.Class), "pt-0");
-                    content.AddComponentParameter(28, nameof(MudList.ChildContent), (RenderFragment)(list =>
+                    content.OpenComponent<MudList<string>>(25);
+                    content.AddComponentParameter(27, nameof(MudList<string>.Class), "pt-0");
+                    content.AddComponentParameter(28, nameof(MudList<string>.ChildContent), (RenderFragment)(list =>
                     {
                         // While loading, only a spinner is shown in place of the list, but the
                         // card and epoch note still render.
@@ -146,7 +145,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
                                     // Only sets the flag; the re-render after the event callback
                                     // then hides the button and expands the collapse.
                                     list.AddComponentParameter(36, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, _ => { _showMore = true; }));
-                                    list.AddComponentParameter(37, nameof(MudButton.DisableElevation), true);
+                                    list.AddComponentParameter(37, nameof(MudButton.DropShadow), false);
                                     list.AddComponentParameter(38, nameof(MudButton.FullWidth), true);
                                     list.AddComponentParameter(39, nameof(MudButton.ChildContent), (RenderFragment)(button => button.AddContent(40, "Show More")));
                                     list.CloseComponent();

@@ -76,12 +76,12 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<MudListItem>(0);
+            builder.OpenComponent<MudListItem<string>>(0);
             // Prevents the default click action so the row's own navigation is the one that runs.
-            builder.AddComponentParameter(1, nameof(MudListItem.OnClickHandlerPreventDefault), true);
-            builder.AddComponentParameter(2, nameof(MudListItem.Dense), (bool?)true);
-            builder.AddComponentParameter(3, nameof(MudListItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, OnClick));
-            builder.AddComponentParameter(4, nameof(MudListItem.ChildContent), (RenderFragment)(item =>
+            builder.AddComponentParameter(1, nameof(MudListItem<string>.OnClickPreventDefault), true);
+            builder.AddComponentParameter(2, nameof(MudListItem<string>.Dense), (bool?)true);
+            builder.AddComponentParameter(3, nameof(MudListItem<string>.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, OnClick));
+            builder.AddComponentParameter(4, nameof(MudListItem<string>.ChildContent), (RenderFragment)(item =>
             {
                 item.OpenComponent<MudStack>(5);
                 item.AddComponentParameter(6, nameof(MudStack.Row), false);

@@ -109,7 +109,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
             // can be attached.
             _options.DataLabels ??= new();
             // Slice labels show the value with no decimals plus its percentage.
-            _options.DataLabels.Formatter = ApexChartsDataLabelFormatter.ValueWithDecimalsPlusPercent(decimals: 0);
+            _options.DataLabels.Formatter = ApexChartsDataLabelFormatter.ValueWithDecimalsPlusPercent(decimals: 0, percentDecimals: 2);
         }
 
         protected override async Task OnParametersSetAsync()

@@ -71,5 +71,27 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
             // ToStringFunc is optional. When it is null, the value uses its type's own ToString.
             return ToStringFunc == null ? stat.ToString() : ToStringFunc(stat);
         }
+
+        /// <summary>
+        /// Green when the value grew against the comparison, red when it shrank.
+        /// </summary>
+        private Color GetCompareColor()
+        {
+            if (_statValue > _compareStatValue)
+                return Color.Success;
+            if (_statValue < _compareStatValue)
+                return Color.Error;
+            return Color.Default;
+        }
+
+        /// <summary>
+        /// Signed difference against the comparison value, e.g. "(+3)".
+        /// </summary>
+        private string FormatCompareStatValue()
+        {
+            TStat difference = _statValue - _compareStatValue;
+            string sign = difference > default(TStat) ? "+" : string.Empty;
+            return $"({sign}{GetValueString(difference)})";
+        }
     }
 }

@@ -117,7 +117,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Common.Meta
                 await UnloadGoogleAnalyticsAsync();
         }
 
-        private bool HasConsent(CookieConsentPreferences prefs) => prefs.IsConsentGiven(CookieConsentPreferences.ConsentType.Statistics);
+        private bool HasConsent(CookieConsentPreferences prefs) => prefs.IsConsentGiven(CookieConsentPreferences.ConsentType.Analytics);
 
         public void Dispose()
         {

@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuareRix.StalcraftClan.Security;
-using QuareRix.StalcraftClan.Security.Permissions.ForumUser;
 using QuareRix.StalcraftClan.Utilities;
 using QuareRix.StalcraftClan.Utilities.ClientPreferences;
 
@@ -87,7 +86,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
 
             builder.OpenComponent<MudExpansionPanels>(12);
             builder.AddComponentParameter(13, "Elevation", 0);
-            builder.AddComponentParameter(14, "DisableGutters", true);
+            builder.AddComponentParameter(14, "Gutters", false);
             builder.AddComponentParameter(15, "Square", true);
             builder.AddComponentParameter(16, "MultiExpansion", true);
             builder.AddComponentParameter(17, "Style", "background-color: transparent");
@@ -100,8 +99,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                     panelsBuilder.OpenComponent<MudExpansionPanel>(19);
                     panelsBuilder.AddComponentParameter(20, "Dense", true);
                     panelsBuilder.AddComponentParameter(21, "Text", "New Stat Definitions");
-                    panelsBuilder.AddComponentParameter(22, "IsInitiallyExpanded", true);
-                    panelsBuilder.AddComponentParameter(23, "DisableGutters", true);
+                    panelsBuilder.AddComponentParameter(22, "Expanded", true);
+                    panelsBuilder.AddComponentParameter(23, "Gutters", false);
                     panelsBuilder.AddComponentParameter(24, "Style", "background-color: transparent");
                     panelsBuilder.AddAttribute(25, "ChildContent", (RenderFragment)(panelBuilder =>
                     {
@@ -121,8 +120,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                     panelsBuilder.OpenComponent<MudExpansionPanel>(29);
                     panelsBuilder.AddComponentParameter(30, "Dense", true);
                     panelsBuilder.AddComponentParameter(31, "Text", "Modified Stat Definitions");
-                    panelsBuilder.AddComponentParameter(32, "IsInitiallyExpanded", true);
-                    panelsBuilder.AddComponentParameter(33, "DisableGutters", true);
+                    panelsBuilder.AddComponentParameter(32, "Expanded", true);
+                    panelsBuilder.AddComponentParameter(33, "Gutters", false);
                     panelsBuilder.AddComponentParameter(34, "Style", "background-color: transparent");
                     panelsBuilder.AddAttribute(35, "ChildContent", (RenderFragment)(panelBuilder =>
                     {
@@ -140,8 +139,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                 panelsBuilder.OpenComponent<MudExpansionPanel>(39);
                 panelsBuilder.AddComponentParameter(40, "Dense", true);
                 panelsBuilder.AddComponentParameter(41, "Text", "Existing Stat Definitions");
-                panelsBuilder.AddComponentParameter(42, "IsInitiallyExpanded", true);
-                panelsBuilder.AddComponentParameter(43, "DisableGutters", true);
+                panelsBuilder.AddComponentParameter(42, "Expanded", true);
+                panelsBuilder.AddComponentParameter(43, "Gutters", false);
                 panelsBuilder.AddComponentParameter(44, "Style", "background-color: transparent");
                 panelsBuilder.AddAttribute(45, "ChildContent", (RenderFragment)(panelBuilder =>
                 {

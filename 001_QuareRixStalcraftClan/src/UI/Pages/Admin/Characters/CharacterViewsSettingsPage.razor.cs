@@ -2,8 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using MudBlazor;
 using QuareRix.StalcraftClan.Characters;
-using QuareRix.StalcraftClan.Extensions;
-using QuareRix.StalcraftClan.Images;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Utilities;

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Services;
-using QuareRix.StalcraftClan.UI.Services.ClientPreferences;
 using QuareRix.StalcraftClan.UI.Utilities.Navigation;
 using QuareRix.StalcraftClan.Utilities;
 using QuareRix.StalcraftClan.Utilities.ClientPreferences;

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Runtime.ExceptionServices;
 using QuareRix.StalcraftClan.Characters;
 using QuareRix.StalcraftClan.Globalization;
-using QuareRix.StalcraftClan.Persistence;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.Security.Policies;
 using QuareRix.StalcraftClan.UI.Components.Admin.Users;
@@ -15,7 +14,6 @@ using QuareRix.StalcraftClan.UI.Components.Common;
 using QuareRix.StalcraftClan.UI.Components.Common.Meta;
 using QuareRix.StalcraftClan.UI.Components.Meta;
 using QuareRix.StalcraftClan.UI.Layouts;
-using QuareRix.StalcraftClan.UI.Routing;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Utilities;
 using QuareRix.StalcraftClan.Utilities.ClientPreferences;
@@ -320,8 +318,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
 
         private void RenderKnownCharacters(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<MudList>(144);
-            builder.AddComponentParameter(145, "Clickable", true);
+            builder.OpenComponent<MudList<string>>(144);
             builder.AddComponentParameter(146, "Dense", true);
             builder.AddComponentParameter(147, "Class", "user-menu-list flex-grow-1");
             builder.AddAttribute(148, "ChildContent", (RenderFragment)(list =>
@@ -334,10 +331,10 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
                 // between renders.
                 foreach (ICharacterReference character in _account.KnownCharacters.OrderBy(c => c.Region).ThenBy(c => c.Name))
                 {
-                    list.OpenComponent<MudListItem>(152);
+                    list.OpenComponent<MudListItem<string>>(152);
                     // The default click action is suppressed so navigation goes only through
                     // OnCharacterClick.
-                    list.AddComponentParameter(153, "OnClickHandlerPreventDefault", true);
+                    list.AddComponentParameter(153, "OnClickPreventDefault", true);
                     list.AddComponentParameter(154, "Dense", (bool?)true);
                     list.AddComponentParameter(155, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnCharacterClick(character)));
                     list.AddAttribute(156, "ChildContent", (RenderFragment)(item =>
@@ -552,7 +549,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
                 return;
 
             DialogOptions options = new DialogOptions() { CloseButton = false, CloseOnEscapeKey = true };
-            IDialogReference dialog = await Dialogs.Show<BanUserDialog>("Ban user?", BanUserDialog.BuildParameters(_account.ExboLoginName, _account.ExboDisplayName), options);
+            IDialogReference dialog = await Dialogs.ShowAsync<BanUserDialog>("Ban user?", BanUserDialog.BuildParameters(_account.ExboLoginName, _account.ExboDisplayName), options);
             var result = await dialog.Result;
             // The ban goes ahead only when the dialog was not cancelled and returned a boxed true.
             // Any other result, including null data, leaves the account unchanged.

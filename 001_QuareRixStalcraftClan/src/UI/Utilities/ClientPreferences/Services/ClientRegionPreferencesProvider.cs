@@ -19,7 +19,7 @@ namespace QuareRix.StalcraftClan.UI.Utilities.ClientPreferences.Services
 
 		public override async ValueTask SavePreferencesAsync(RegionPreferences prefs, CancellationToken cancellationToken = default)
 		{
-			if (prefs == null || prefs.Mode == RegionPreferences.PreferenceMode.Culture)
+			if (prefs == null || prefs.Mode == RegionPreferences.PreferenceMode.UseBrowserLanguage)
 			{
 				// In Culture mode both regions follow the current culture and are recomputed on
 				// every save.
@@ -33,7 +33,7 @@ namespace QuareRix.StalcraftClan.UI.Utilities.ClientPreferences.Services
 		{
 			// Culture mode keeps no region cookie, because the region can always be derived from
 			// the culture.
-			if (prefs == null || prefs.Mode == RegionPreferences.PreferenceMode.Culture)
+			if (prefs == null || prefs.Mode == RegionPreferences.PreferenceMode.UseBrowserLanguage)
 				await _cookieProvider.RemoveAsync("scc-preferred-region", cancellationToken).ConfigureAwait(false);
 			else
 			{
@@ -65,7 +65,7 @@ namespace QuareRix.StalcraftClan.UI.Utilities.ClientPreferences.Services
 			StalcraftRegion region = _cultureRegionProvider.GetRegionForCulture(System.Globalization.CultureInfo.CurrentCulture);
 			return new RegionPreferences()
 			{
-				Mode = RegionPreferences.PreferenceMode.Default,
+				Mode = RegionPreferences.PreferenceMode.RememberLast,
 				SingleRegion = region,
 				MultipleRegions = region
 			};
