@@ -16,10 +16,11 @@ namespace QuareRix.StalcraftClan.UI.Components
         };
 
         [Inject] private ITimestampFormatter Formatter { get; set; }
+        [Inject] private IRenderLocation RenderLocation { get; set; }
 
         [Parameter, EditorRequired]
         public StalcraftRegion Region { get; init; }
-        [Parameter] public TimestampFormat Format { get; init; } = TimestampFormat.NoSeconds;
+        [Parameter] public TimestampFormat Format { get; init; } = TimestampFormat.ShortTime;
 
         private bool ShowsSeconds
         {
@@ -27,10 +28,10 @@ namespace QuareRix.StalcraftClan.UI.Components
             {
                 switch (Format)
                 {
-                    case TimestampFormat.Long:
-                    case TimestampFormat.ShortWithSeconds:
-                    case TimestampFormat.DateWithText:
-                    case TimestampFormat.Full:
+                    case TimestampFormat.LongDateTime:
+                    case TimestampFormat.ShortDateTimeWithSeconds:
+                    case TimestampFormat.LongDate:
+                    case TimestampFormat.FullDateTime:
                         return true;
                     default:
                         return false;
@@ -82,8 +83,8 @@ namespace QuareRix.StalcraftClan.UI.Components
         private void UpdateRegion(StalcraftRegion region)
         {
             _region = region;
-            // NotSet falls back to RU.
-            if (_region == StalcraftRegion.NotSet)
+            // Unknown falls back to RU.
+            if (_region == StalcraftRegion.Unknown)
                 _region = StalcraftRegion.RU;
         }
 

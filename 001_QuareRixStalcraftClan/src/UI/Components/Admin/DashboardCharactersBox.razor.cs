@@ -277,10 +277,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                                 // The visible text is relative, for example "Stored 5 minutes
                                 // ago". The tooltip shows the Unix-format timestamp so the exact
                                 // instant stays available on hover.
-                                __builder5.AddComponentParameter(124, "Format", (object)QuareRix.StalcraftClan.Globalization.TimestampFormat.Relative);
+                                __builder5.AddComponentParameter(124, "Format", (object)QuareRix.StalcraftClan.Globalization.TimestampFormat.RelativeMediumPrecision);
                                 __builder5.AddComponentParameter(125, "DisableHighlight", (object)true);
                                 __builder5.AddComponentParameter(126, "EnableTooltip", (object)true);
-                                __builder5.AddComponentParameter(127, "TooltipFormat", (object)QuareRix.StalcraftClan.Globalization.TimestampFormat.Unix);
+                                __builder5.AddComponentParameter(127, "TooltipFormat", (object)QuareRix.StalcraftClan.Globalization.TimestampFormat.FullDateTimeWithSeconds);
                                 __builder5.AddComponentParameter(128, "TextBefore", (object)"Stored ");
                                 __builder5.CloseComponent();
                             }

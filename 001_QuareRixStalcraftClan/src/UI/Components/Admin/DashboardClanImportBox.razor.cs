@@ -17,10 +17,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
         public bool Loading { get; set; }
 
         [Parameter, EditorRequired]
-        public Clans.ClanImportResultInfo LastImportResult { get; init; }
+        public global::QuareRix.StalcraftClan.Clans.ClanImportResultInfo LastImportResult { get; init; }
 
         [Inject]
-        private Clans.IClansImporter Importer { get; set; }
+        private global::QuareRix.StalcraftClan.Clans.IClansImporter Importer { get; set; }
         [Inject]
         private IUserContext UserContext { get; set; }
         [Inject]
@@ -39,8 +39,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
         /// The result of an import started here replaces the parent's value for the rest of this
         /// component's life. Later changes to LastImportResult are then no longer shown.
         /// </summary>
-        private Clans.ClanImportResultInfo LastImport => _lastImport ?? LastImportResult;
-        private Clans.ClanImportResultInfo _lastImport;
+        private global::QuareRix.StalcraftClan.Clans.ClanImportResultInfo LastImport => _lastImport ?? LastImportResult;
+        private global::QuareRix.StalcraftClan.Clans.ClanImportResultInfo _lastImport;
 
         private bool _inProgress;
 
@@ -113,7 +113,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
             {
                 value.OpenComponent<InlineTimestamp>(0);
                 value.AddComponentParameter(1, "Timestamp", this.LastImport.EndTimestamp);
-                value.AddComponentParameter(2, "Format", TimestampFormat.RelativeLong);
+                value.AddComponentParameter(2, "Format", TimestampFormat.RelativeHighPrecision);
                 value.AddComponentParameter(3, "DisableHighlight", true);
                 value.AddComponentParameter(4, "EnableTooltip", true);
                 value.AddComponentParameter(5, "TooltipFormat", TimestampFormat.FullDateTime);
@@ -126,10 +126,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
             {
                 value.OpenComponent<InlineTimePeriod>(0);
                 value.AddComponentParameter(1, "Period", this.LastImport.Duration);
-                value.AddComponentParameter(2, "Format", TimePeriodFormat.Short);
+                value.AddComponentParameter(2, "Format", TimePeriodFormat.LowPrecision);
                 value.AddComponentParameter(3, "DisableHighlight", true);
                 value.AddComponentParameter(4, "EnableTooltip", true);
-                value.AddComponentParameter(5, "TooltipFormat", TimePeriodFormat.Full);
+                value.AddComponentParameter(5, "TooltipFormat", TimePeriodFormat.HighPrecision);
                 value.CloseComponent();
             });
             builder.CloseRegion();

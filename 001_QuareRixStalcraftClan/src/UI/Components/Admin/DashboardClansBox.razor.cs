@@ -275,7 +275,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.OpenElement(118, "td");
                             // Display names come from the region extension, so the label matches
                             // the rest of the UI and does not repeat the enum name.
-                            __builder6.AddContent(119, (object)global::QuareRix.StalcraftClan.ApiClient.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.ApiClient.StalcraftRegion.EU));
+                            __builder6.AddContent(119, (object)global::QuareRix.StalcraftClan.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.StalcraftRegion.EU));
                             __builder6.CloseElement();
                             __builder6.AddMarkupContent(120, "\n                                ");
                             __builder6.OpenElement(121, "td");
@@ -309,7 +309,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddMarkupContent(131, "\n                            ");
                             __builder6.OpenElement(132, "tr");
                             __builder6.OpenElement(133, "td");
-                            __builder6.AddContent(134, (object)global::QuareRix.StalcraftClan.ApiClient.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.ApiClient.StalcraftRegion.NA));
+                            __builder6.AddContent(134, (object)global::QuareRix.StalcraftClan.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.StalcraftRegion.NA));
                             __builder6.CloseElement();
                             __builder6.AddMarkupContent(135, "\n                                ");
                             __builder6.OpenElement(136, "td");
@@ -331,7 +331,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddMarkupContent(146, "\n                            ");
                             __builder6.OpenElement(147, "tr");
                             __builder6.OpenElement(148, "td");
-                            __builder6.AddContent(149, (object)global::QuareRix.StalcraftClan.ApiClient.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.ApiClient.StalcraftRegion.SEA));
+                            __builder6.AddContent(149, (object)global::QuareRix.StalcraftClan.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.StalcraftRegion.SEA));
                             __builder6.CloseElement();
                             __builder6.AddMarkupContent(150, "\n                                ");
                             __builder6.OpenElement(151, "td");
@@ -353,7 +353,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddMarkupContent(161, "\n                            ");
                             __builder6.OpenElement(162, "tr");
                             __builder6.OpenElement(163, "td");
-                            __builder6.AddContent(164, (object)global::QuareRix.StalcraftClan.ApiClient.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.ApiClient.StalcraftRegion.RU));
+                            __builder6.AddContent(164, (object)global::QuareRix.StalcraftClan.StalcraftRegionExtensions.GetDisplayName(global::QuareRix.StalcraftClan.StalcraftRegion.RU));
                             __builder6.CloseElement();
                             __builder6.AddMarkupContent(165, "\n                                ");
                             __builder6.OpenElement(166, "td");

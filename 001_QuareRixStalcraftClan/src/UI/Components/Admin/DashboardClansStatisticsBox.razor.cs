@@ -129,7 +129,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
                                 // tooltip, without highlighting.
                                 text.OpenComponent<InlineTimestamp>(62);
                                 text.AddComponentParameter(63, "Timestamp", Summary.OldestTimestamp.Value);
-                                text.AddComponentParameter(64, "Format", TimestampFormat.Relative);
+                                text.AddComponentParameter(64, "Format", TimestampFormat.RelativeMediumPrecision);
                                 text.AddComponentParameter(65, "DisableHighlight", true);
                                 text.AddComponentParameter(66, "EnableTooltip", true);
                                 text.AddComponentParameter(67, "TooltipFormat", TimestampFormat.LongDateTime);

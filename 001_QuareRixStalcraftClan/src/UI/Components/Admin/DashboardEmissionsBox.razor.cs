@@ -103,10 +103,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin
         {
             builder.OpenComponent<InlineTimestamp>(0);
             builder.AddComponentParameter(1, "Timestamp", timestamp);
-            builder.AddComponentParameter(2, "Format", TimestampFormat.Relative);
+            builder.AddComponentParameter(2, "Format", TimestampFormat.RelativeMediumPrecision);
             builder.AddComponentParameter(3, "DisableHighlight", true);
             builder.AddComponentParameter(4, "EnableTooltip", true);
-            builder.AddComponentParameter(5, "TooltipFormat", TimestampFormat.Full);
+            builder.AddComponentParameter(5, "TooltipFormat", TimestampFormat.FullDateTime);
             builder.CloseComponent();
             builder.AddContent(6, $" ({region.GetDisplayName()})");
         }

@@ -118,9 +118,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 timestampBuilder.AddComponentParameter(1, "Timestamp", record.Timestamp);
                 timestampBuilder.AddComponentParameter(2, "DisableHighlight", true);
                 timestampBuilder.AddComponentParameter(3, "DisablePadding", true);
-                timestampBuilder.AddComponentParameter(4, "Format", TimestampFormat.Relative);
+                timestampBuilder.AddComponentParameter(4, "Format", TimestampFormat.RelativeMediumPrecision);
                 timestampBuilder.AddComponentParameter(5, "EnableTooltip", true);
-                timestampBuilder.AddComponentParameter(6, "TooltipFormat", TimestampFormat.Full);
+                timestampBuilder.AddComponentParameter(6, "TooltipFormat", TimestampFormat.FullDateTime);
                 timestampBuilder.CloseComponent();
             }));
             builder.CloseComponent();
@@ -148,9 +148,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 timestampBuilder.AddComponentParameter(3, "DisableHighlight", true);
                 timestampBuilder.AddComponentParameter(4, "DisablePadding", true);
                 timestampBuilder.AddComponentParameter(5, "DisableUnderline", true);
-                timestampBuilder.AddComponentParameter(6, "Format", TimestampFormat.Relative);
+                timestampBuilder.AddComponentParameter(6, "Format", TimestampFormat.RelativeMediumPrecision);
                 timestampBuilder.AddComponentParameter(7, "EnableTooltip", true);
-                timestampBuilder.AddComponentParameter(8, "TooltipFormat", TimestampFormat.Full);
+                timestampBuilder.AddComponentParameter(8, "TooltipFormat", TimestampFormat.FullDateTime);
                 timestampBuilder.AddComponentParameter(9, "TextAfter", " :(");
                 timestampBuilder.CloseComponent();
             }));

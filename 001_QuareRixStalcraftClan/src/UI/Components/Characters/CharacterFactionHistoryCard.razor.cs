@@ -111,9 +111,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                                 cell.AddComponentParameter(40, "Timestamp", record.Timestamp);
                                 cell.AddComponentParameter(41, "DisableHighlight", true);
                                 cell.AddComponentParameter(42, "DisablePadding", true);
-                                cell.AddComponentParameter(43, "Format", TimestampFormat.Date);
+                                cell.AddComponentParameter(43, "Format", TimestampFormat.LongDate);
                                 cell.AddComponentParameter(44, "EnableTooltip", true);
-                                cell.AddComponentParameter(45, "TooltipFormat", TimestampFormat.Full);
+                                cell.AddComponentParameter(45, "TooltipFormat", TimestampFormat.FullDateTime);
                                 cell.CloseComponent();
                             }));
                             row.CloseComponent();
@@ -143,9 +143,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                                 cell.AddComponentParameter(58, "DisableHighlight", true);
                                 cell.AddComponentParameter(59, "DisablePadding", true);
                                 cell.AddComponentParameter(60, "DisableUnderline", true);
-                                cell.AddComponentParameter(61, "Format", TimestampFormat.Date);
+                                cell.AddComponentParameter(61, "Format", TimestampFormat.LongDate);
                                 cell.AddComponentParameter(62, "EnableTooltip", true);
-                                cell.AddComponentParameter(63, "TooltipFormat", TimestampFormat.Full);
+                                cell.AddComponentParameter(63, "TooltipFormat", TimestampFormat.FullDateTime);
                                 cell.AddComponentParameter(64, "TextAfter", " :(");
                                 cell.CloseComponent();
                             }));

@@ -42,7 +42,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
         [Parameter]
         public EventCallback<ICharacterReference> SearchClicked { get; init; }
         [Parameter]
-        public StalcraftRegion Region { get; set; } = StalcraftRegion.Europe;
+        public StalcraftRegion Region { get; set; } = StalcraftRegion.EU;
         [Parameter]
         public EventCallback<StalcraftRegion> RegionChanged { get; init; }
 

@@ -140,7 +140,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 return null;
             // Only RussiaOfficial uses the Russian rules; every other region shares the global
             // ones.
-            return Region == StalcraftRegion.RussiaOfficial
+            return Region == StalcraftRegion.RU
                 ? CharacterNameValidator.ValidationDelegateRussianRegion(name)
                 : CharacterNameValidator.ValidationDelegateGlobalRegion(name);
         }

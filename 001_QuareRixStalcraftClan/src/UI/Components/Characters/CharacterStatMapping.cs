@@ -93,7 +93,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
             }
 
             // A missing or differently typed value on the other side falls back to default: 0,
-            // 0.0, DateTime.MinValue or TimeSpan.Zero. For example, with HighestWins, 5 against a
+            // 0.0, DateTime.MinValue or TimeSpan.Zero. For example, with Greater, 5 against a
             // null value compares 5 with 0 and wins.
             if (_integerValue.HasValue)
                 return DoCompareToWithWinningCondition(_integerValue.Value, other?._integerValue ?? default);
@@ -108,7 +108,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
         }
 
         /// <summary>
-        /// LowestWins flips the natural ordering. For example, 3 against 7 gives -1, which is
+        /// Lesser flips the natural ordering. For example, 3 against 7 gives -1, which is
         /// negated to 1, so the lower value wins.
         /// </summary>
         private int DoCompareToWithWinningCondition<TValue>(TValue thisValue, TValue otherValue) where TValue : IComparable<TValue>
@@ -116,8 +116,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
             int comparison = thisValue.CompareTo(otherValue);
             return CompareWinningCondition switch
             {
-                CharacterStatCompareWinningCondition.HighestWins => comparison,
-                CharacterStatCompareWinningCondition.LowestWins => -comparison,
+                CharacterStatCompareWinningCondition.Greater => comparison,
+                CharacterStatCompareWinningCondition.Lesser => -comparison,
                 _ => 0,
             };
         }

@@ -50,8 +50,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 __builder.AddComponentParameter(4, "Timestamp", date);
                 __builder.AddComponentParameter(5, "CssClass", Class);
                 __builder.AddComponentParameter(6, "EnableTooltip", true);
-                __builder.AddComponentParameter(7, "Format", Globalization.TimestampFormat.LocalDateTime);
-                __builder.AddComponentParameter(8, "TooltipFormat", Globalization.TimestampFormat.Relative);
+                __builder.AddComponentParameter(7, "Format", Globalization.TimestampFormat.LongDateTime);
+                __builder.AddComponentParameter(8, "TooltipFormat", Globalization.TimestampFormat.RelativeMediumPrecision);
                 __builder.CloseComponent();
             }
             else if (Value is TimeSpan timespan)
@@ -61,9 +61,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 __builder.OpenComponent<InlineTimePeriod>(9);
                 __builder.AddComponentParameter(10, "Period", timespan);
                 __builder.AddComponentParameter(11, "CssClass", Class);
-                __builder.AddComponentParameter(12, "Format", Globalization.TimePeriodFormat.Year);
+                __builder.AddComponentParameter(12, "Format", Globalization.TimePeriodFormat.LowPrecision);
                 __builder.AddComponentParameter(13, "EnableTooltip", true);
-                __builder.AddComponentParameter(14, "TooltipFormat", Globalization.TimePeriodFormat.Minute);
+                __builder.AddComponentParameter(14, "TooltipFormat", Globalization.TimePeriodFormat.MediumPrecision);
                 __builder.CloseComponent();
             }
             else if (Value is int intStat)

@@ -24,22 +24,22 @@ public class ClanActivitiesDropdown : ComponentBase
 	/// selected" text and the "up to" helper text both compare against it, so it must match the
 	/// entries in _activities.
 	/// </summary>
-	private static readonly int _allCount = ((ClanActivity.Walking | ClanActivity.Runs | ClanActivity.Combat | ClanActivity.PVP | ClanActivity.Farming | ClanActivity.Artifacts | ClanActivity.Trading | ClanActivity.Crafting | ClanActivity.Opposition)).GetSetFlagsCount();
+	private static readonly int _allCount = ClanActivity.All.GetSetFlagsCount();
 	/// <summary>
 	/// Sets the order in which the options are listed; each entry should also be in the mask above
 	/// so the counts stay in step.
 	/// </summary>
 	private static readonly ClanActivity[] _activities = new[]
 	{
-		ClanActivity.Walking,
-		ClanActivity.Runs,
-		ClanActivity.Combat,
-		ClanActivity.PVP,
+		ClanActivity.ClanWars,
+		ClanActivity.OpenWorldPvP,
+		ClanActivity.Backwater,
+		ClanActivity.SessionBattles,
 		ClanActivity.Farming,
-		ClanActivity.Artifacts,
-		ClanActivity.Trading,
-		ClanActivity.Crafting,
-		ClanActivity.Opposition
+		ClanActivity.ArtifactHunting,
+		ClanActivity.Camping,
+		ClanActivity.CommunityCompetitions,
+		ClanActivity.NewPlayerHelp
 	};
 
 	[Parameter] public string Label { get; init; } = "Activities";

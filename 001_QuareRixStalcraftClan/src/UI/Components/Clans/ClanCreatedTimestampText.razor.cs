@@ -24,8 +24,8 @@ public class ClanCreatedTimestampText : ComponentBase
 	[Parameter] public Typo Typo { get; init; } = Typo.body2;
 	[Parameter, EditorRequired] public DateTime Timestamp { get; init; }
 	[Parameter] public bool EnableTooltip { get; init; } = true;
-	[Parameter] public TimestampFormat Format { get; init; } = TimestampFormat.Date;
-	[Parameter] public TimestampFormat TooltipFormat { get; init; } = TimestampFormat.DateTime;
+	[Parameter] public TimestampFormat Format { get; init; } = TimestampFormat.LongDate;
+	[Parameter] public TimestampFormat TooltipFormat { get; init; } = TimestampFormat.LongDateTime;
 
 	[Inject] private IUserContext UserContext { get; set; }
 	[Inject] private IRenderLocation RenderLocation { get; set; }

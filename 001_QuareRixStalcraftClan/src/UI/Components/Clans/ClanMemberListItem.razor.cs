@@ -109,7 +109,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
                             joined.AddComponentParameter(30, "Format", TimestampFormat.ShortDate);
                             joined.AddComponentParameter(31, "DisableHighlight", true);
                             joined.AddComponentParameter(32, "EnableTooltip", true);
-                            joined.AddComponentParameter(33, "TooltipFormat", TimestampFormat.Default);
+                            joined.AddComponentParameter(33, "TooltipFormat", TimestampFormat.LongDateTime);
                             joined.CloseComponent();
                         }));
                         stack.CloseComponent();

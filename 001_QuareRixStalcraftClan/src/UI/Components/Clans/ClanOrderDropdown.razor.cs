@@ -64,23 +64,23 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
         /// </summary>
         private void BuildSortItems(RenderTreeBuilder builder)
         {
-            RenderSortItem(builder, 0, ClanSort.TotalCount, IconTimeDescending, "Descending");
-            RenderSortItem(builder, 1, ClanSort.TotalCountAsc, IconTimeAscending, "Ascending");
-            RenderSortItem(builder, 2, ClanSort.CreatedUtc, IconDescending, "Descending");
-            RenderSortItem(builder, 3, ClanSort.CreatedUtcAsc, IconAscending, "Ascending");
-            RenderSortItem(builder, 4, ClanSort.MemberCount, IconDescending, "Descending");
-            RenderSortItem(builder, 5, ClanSort.MemberCountAsc, IconAscending, "Ascending");
-            RenderSortItem(builder, 6, ClanSort.Level, IconDescending, "Descending");
+            RenderSortItem(builder, 0, ClanSort.CreatedDateDesc, IconTimeDescending, "Descending");
+            RenderSortItem(builder, 1, ClanSort.CreatedDateAsc, IconTimeAscending, "Ascending");
+            RenderSortItem(builder, 2, ClanSort.ViewsDesc, IconDescending, "Descending");
+            RenderSortItem(builder, 3, ClanSort.ViewsAsc, IconAscending, "Ascending");
+            RenderSortItem(builder, 4, ClanSort.MembersDesc, IconDescending, "Descending");
+            RenderSortItem(builder, 5, ClanSort.MembersAsc, IconAscending, "Ascending");
+            RenderSortItem(builder, 6, ClanSort.LevelDesc, IconDescending, "Descending");
             RenderSortItem(builder, 7, ClanSort.LevelAsc, IconAscending, "Ascending");
 
             // Admin items are only rendered when ShowAdminFilters is set. OnParametersSet covers a
             // Value that points at one of these while they are hidden.
             if (ShowAdminFilters)
             {
-                RenderSortItem(builder, 8, ClanSort.SharedGuilds, IconTimeDescending, "Descending");
-                RenderSortItem(builder, 9, ClanSort.SharedGuildsAsc, IconTimeAscending, "Ascending");
-                RenderSortItem(builder, 10, ClanSort.DonationGoldChance, IconDescending, "Descending");
-                RenderSortItem(builder, 11, ClanSort.DonationGoldChanceAsc, IconAscending, "Ascending");
+                RenderSortItem(builder, 8, ClanSort.ModifiedDateDesc, IconTimeDescending, "Descending");
+                RenderSortItem(builder, 9, ClanSort.ModifiedDateAsc, IconTimeAscending, "Ascending");
+                RenderSortItem(builder, 10, ClanSort.LastViewDesc, IconDescending, "Descending");
+                RenderSortItem(builder, 11, ClanSort.LastViewAsc, IconAscending, "Ascending");
             }
         }
 
@@ -123,16 +123,16 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
         {
             if (ShowAdminFilters == false)
             {
-                // SharedGuilds maps to TotalCount and DonationGoldChance maps to CreatedUtc. Each
+                // ModifiedDate maps to CreatedDate and LastView maps to Views. Each
                 // Asc variant maps to the matching Asc variant.
-                if (Value == ClanSort.SharedGuilds)
-                    Value = ClanSort.TotalCount;
-                else if (Value == ClanSort.SharedGuildsAsc)
-                    Value = ClanSort.TotalCountAsc;
-                else if (Value == ClanSort.DonationGoldChance)
-                    Value = ClanSort.CreatedUtc;
-                else if (Value == ClanSort.DonationGoldChanceAsc)
-                    Value = ClanSort.CreatedUtcAsc;
+                if (Value == ClanSort.ModifiedDateDesc)
+                    Value = ClanSort.CreatedDateDesc;
+                else if (Value == ClanSort.ModifiedDateAsc)
+                    Value = ClanSort.CreatedDateAsc;
+                else if (Value == ClanSort.LastViewDesc)
+                    Value = ClanSort.ViewsDesc;
+                else if (Value == ClanSort.LastViewAsc)
+                    Value = ClanSort.ViewsAsc;
             }
         }
 

@@ -53,20 +53,20 @@ public partial class ClanRanksDropdown : ComponentBase
 		if (RanksAboveAsHelperText)
 		{
 			// Leader is always included; each lower rank joins only when it is at or above the
-			// selected Value. Selecting Elite gives "Elite, Officer, Advisor, Leader".
+			// selected Value. Selecting Sergeant gives "Sergeant, Officer, Colonel, Leader".
 			string result = StalcraftClanRank.Leader.GetDisplayName();
-			if (StalcraftClanRank.Advisor.IsAtLeast(Value))
-				result = Prepend(text: result, value: StalcraftClanRank.Advisor.GetDisplayName());
+			if (StalcraftClanRank.Colonel.IsAtLeast(Value))
+				result = Prepend(text: result, value: StalcraftClanRank.Colonel.GetDisplayName());
 			if (StalcraftClanRank.Officer.IsAtLeast(Value))
 				result = Prepend(text: result, value: StalcraftClanRank.Officer.GetDisplayName());
-			if (StalcraftClanRank.Elite.IsAtLeast(Value))
-				result = Prepend(text: result, value: StalcraftClanRank.Elite.GetDisplayName());
-			if (StalcraftClanRank.Veteran.IsAtLeast(Value))
-				result = Prepend(text: result, value: StalcraftClanRank.Veteran.GetDisplayName());
-			if (StalcraftClanRank.Fighter.IsAtLeast(Value))
-				result = Prepend(text: result, value: StalcraftClanRank.Fighter.GetDisplayName());
-			if (StalcraftClanRank.Novice.IsAtLeast(Value))
-				result = Prepend(text: result, value: StalcraftClanRank.Novice.GetDisplayName());
+			if (StalcraftClanRank.Sergeant.IsAtLeast(Value))
+				result = Prepend(text: result, value: StalcraftClanRank.Sergeant.GetDisplayName());
+			if (StalcraftClanRank.Soldier.IsAtLeast(Value))
+				result = Prepend(text: result, value: StalcraftClanRank.Soldier.GetDisplayName());
+			if (StalcraftClanRank.Commoner.IsAtLeast(Value))
+				result = Prepend(text: result, value: StalcraftClanRank.Commoner.GetDisplayName());
+			if (StalcraftClanRank.Recruit.IsAtLeast(Value))
+				result = Prepend(text: result, value: StalcraftClanRank.Recruit.GetDisplayName());
 			return $"Selected Ranks: {result}";
 		}
 		return null;

@@ -46,7 +46,7 @@ public partial class ClanRecruitmentDropdown : ComponentBase
 	/// <summary>
 	/// Number of flags in All, compared with the count of selected labels to show AllSelectedText.
 	/// </summary>
-	private static readonly int _allCount = ClanRecruitment.All.GetSetFlagsCount();
+	private static readonly int _allCount = ClanRecruitment.Any.GetSetFlagsCount();
 	private IEnumerable<ClanRecruitment> _selectedValues;
 
 	protected override void OnParametersSet()

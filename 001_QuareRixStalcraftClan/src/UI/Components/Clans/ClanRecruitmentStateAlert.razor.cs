@@ -66,9 +66,9 @@ public partial class ClanRecruitmentStateAlert : ComponentBase
 	/// </summary>
 	private Severity GetRecruitmentSeverity() => _state switch
 	{
-		ClanRecruitment.Applications => Severity.Info,
-		ClanRecruitment.Invites => Severity.Error,
-		ClanRecruitment.Open => Severity.Success,
+		ClanRecruitment.InviteOnly => Severity.Info,
+		ClanRecruitment.Closed => Severity.Error,
+		ClanRecruitment.Active => Severity.Success,
 		_ => Severity.Normal
 	};
 }

@@ -61,7 +61,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans
 				childBuilder.AddComponentParameter(7, "Format", TimestampFormat.LongDate);
 				childBuilder.AddComponentParameter(8, "DisableHighlight", true);
 				childBuilder.AddComponentParameter(9, "EnableTooltip", true);
-				childBuilder.AddComponentParameter(10, "TooltipFormat", TimestampFormat.Default);
+				childBuilder.AddComponentParameter(10, "TooltipFormat", TimestampFormat.LongDateTime);
 				childBuilder.CloseComponent();
 			}));
 			builder.CloseComponent();

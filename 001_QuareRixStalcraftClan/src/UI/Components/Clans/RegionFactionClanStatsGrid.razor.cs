@@ -19,7 +19,7 @@ public partial class RegionFactionClanStatsGrid
     [EditorRequired]
     public IEnumerable<RegionFactionClanStatisticsInfo> AllStats { get; set; }
     [Parameter]
-    public StalcraftRegion Regions { get; set; } = StalcraftRegion.EUROPE | StalcraftRegion.RUSSIA | StalcraftRegion.ASIA | StalcraftRegion.NORTH_AMERICA;
+    public StalcraftRegion Regions { get; set; } = StalcraftRegion.EU | StalcraftRegion.RU | StalcraftRegion.SEA | StalcraftRegion.NA;
 
     [Inject] private QuareRix.StalcraftClan.Security.IUserContext UserContext { get; set; }
     [Inject] private IRenderLocation RenderLocation { get; set; }
@@ -34,9 +34,9 @@ public partial class RegionFactionClanStatsGrid
     {
         // None is widened to all four regions, so an empty selection shows everything rather than
         // nothing.
-        _regions = Regions == StalcraftRegion.None ? StalcraftRegion.EUROPE | StalcraftRegion.RUSSIA | StalcraftRegion.ASIA | StalcraftRegion.NORTH_AMERICA : Regions;
+        _regions = Regions == StalcraftRegion.Unknown ? StalcraftRegion.EU | StalcraftRegion.RU | StalcraftRegion.SEA | StalcraftRegion.NA : Regions;
         // A stat passes only when all of its region bits lie inside the selection; a stat tagged
-        // EUROPE|ASIA is dropped when only EUROPE is chosen.
+        // EU|SEA is dropped when only EU is chosen.
         _allStats = AllStats?.Where(s => (s.Region & _regions) == s.Region) ?? Enumerable.Empty<RegionFactionClanStatisticsInfo>();
         // ToArray materialises each group once, so the two Sum calls per card do not re-run the
         // filter.

@@ -66,11 +66,11 @@ namespace QuareRix.StalcraftClan.UI.Components.Common
                 // Each AddItem call uses four sequence numbers (sequence to sequence+3), so the
                 // starts 13, 18, 23 leave room for the separators at 17 and 22. Adding an item
                 // means moving these numbers to avoid overlap.
-                AddItem(items, 13, DiscordNotificationMode.Disabled);
+                AddItem(items, 13, DiscordNotificationMode.KeepAll);
                 items.AddMarkupContent(17, "\n    ");
-                AddItem(items, 18, DiscordNotificationMode.Message);
+                AddItem(items, 18, DiscordNotificationMode.ReplaceLast);
                 items.AddMarkupContent(22, "\n    ");
-                AddItem(items, 23, DiscordNotificationMode.Mention);
+                AddItem(items, 23, DiscordNotificationMode.EditLast);
             }));
             builder.CloseComponent();
         }

@@ -73,12 +73,12 @@ namespace QuareRix.StalcraftClan.UI.Components.Common
         private string GetText(List<string> values)
         {
             int logicalCount = 0;
-            // Counts the options each enabled group offers, using the flags set in Clear and
-            // Neutral, so that a full selection can be shown as AllSelectedText.
+            // Counts the options each enabled group offers, using the flags set in SubFactions and
+            // BaseFactions, so that a full selection can be shown as AllSelectedText.
             if (EnableSubFactions)
-                logicalCount += StalcraftFaction.Clear.GetSetFlagsCount();
+                logicalCount += StalcraftFaction.SubFactions.GetSetFlagsCount();
             if (EnableBaseFactions)
-                logicalCount += StalcraftFaction.Neutral.GetSetFlagsCount();
+                logicalCount += StalcraftFaction.BaseFactions.GetSetFlagsCount();
 
             if (logicalCount != 0 && values.Count == logicalCount)
                 return AllSelectedText;

@@ -7,7 +7,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Common;
 public class UnauthorizedPageContent : ComponentBase
 {
     [Inject]
-    private Security.IUserContext UserContext { get; set; } = null!;
+    private global::QuareRix.StalcraftClan.Security.IUserContext UserContext { get; set; } = null!;
     [Inject]
     private IRenderLocation RenderLocation { get; set; } = null!;
 
@@ -15,7 +15,7 @@ public class UnauthorizedPageContent : ComponentBase
     private Utilities.ICdnUrlResolver CdnUrlResolver { get; set; } = null!;
 
     [Inject]
-    private Security.ITypedAuthorizationService AuthService { get; set; } = null!;
+    private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; } = null!;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

@@ -84,7 +84,7 @@ namespace QuareRix.StalcraftClan.UI.Components.DeadTime
                             time.AddComponentParameter(26, "Timestamp", _currentDeadTime.Value.End);
                             time.AddComponentParameter(27, "DisableHighlight", true);
                             time.AddComponentParameter(28, "DisableUnderline", true);
-                            time.AddComponentParameter(29, "Format", TimestampFormat.Relative);
+                            time.AddComponentParameter(29, "Format", TimestampFormat.RelativeMediumPrecision);
                             time.AddComponentParameter(30, "EnableTooltip", true);
                             time.AddComponentParameter(31, "TooltipFormat", TimestampFormat.LongDateTime);
                             time.AddComponentParameter(32, "TextBefore", "Ends ");
@@ -111,7 +111,7 @@ namespace QuareRix.StalcraftClan.UI.Components.DeadTime
                         time.AddComponentParameter(45, "Timestamp", _nextDeadTime.Start);
                         time.AddComponentParameter(46, "DisableHighlight", true);
                         time.AddComponentParameter(47, "DisableUnderline", true);
-                        time.AddComponentParameter(48, "Format", TimestampFormat.Relative);
+                        time.AddComponentParameter(48, "Format", TimestampFormat.RelativeMediumPrecision);
                         time.AddComponentParameter(49, "EnableTooltip", true);
                         time.AddComponentParameter(50, "TooltipFormat", TimestampFormat.LongDateTime);
                         time.AddComponentParameter(51, "TextBefore", "Starts ");

@@ -19,7 +19,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             __builder.AddAttribute(1, "class", "apexcharts-tooltip-title");
             __builder.AddAttribute(2, "style", "font-size: 12px;");
             // The title shows only the date, in short form, through the injected formatter.
-            __builder.AddContent(3, TimestampFormatter.Format(Data.Date, TimestampFormat.DateShort));
+            __builder.AddContent(3, TimestampFormatter.Format(Data.Date, TimestampFormat.ShortDate));
             __builder.CloseElement();
             __builder.AddMarkupContent(4, "\n");
             __builder.OpenElement(5, "div");

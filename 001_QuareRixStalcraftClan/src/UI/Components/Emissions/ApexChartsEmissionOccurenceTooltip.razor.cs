@@ -82,8 +82,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             builder.AddContent(25, " ");
             // The end time always comes from EmissionTimer, which is also used when no end
             // timestamp is recorded yet.
-            EmissionTimer timer = new EmissionTimer(Emission);
-            builder.AddContent(26, TimestampFormatter.Format(timer.EndTime, TimestampFormat.Relative));
+            EmissionTimer timer = new EmissionTimer(Emission.StartTimestamp);
+            builder.AddContent(26, TimestampFormatter.Format(timer.EndTime, TimestampFormat.RelativeMediumPrecision));
             builder.CloseElement();
             builder.CloseElement();
 
@@ -103,7 +103,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
                 builder.OpenElement(33, "span");
                 builder.AddAttribute(34, "class", "apexcharts-tooltip-text-y-value");
                 builder.AddAttribute(35, "style", "margin-left: 0;");
-                builder.AddContent(36, TimePeriodFormatter.Format(TimeSincePreviousEmission.Value, TimePeriodFormat.Full));
+                builder.AddContent(36, TimePeriodFormatter.Format(TimeSincePreviousEmission.Value, TimePeriodFormat.HighPrecision));
                 builder.CloseElement();
                 builder.CloseElement();
             }

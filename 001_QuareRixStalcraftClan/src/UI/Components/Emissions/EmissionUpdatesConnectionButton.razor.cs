@@ -71,7 +71,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
                 Uri hubUri = Navigation.ToAbsoluteUri(HubEndpoints.EmissionUpdates);
                 _connection = new HubConnectionBuilder()
                     .WithUrl(hubUri)
-                    .WithAutomaticReconnect(retryDelays:
+                    .WithAutomaticReconnect(reconnectDelays:
                         new[] { TimeSpan.FromSeconds(12), TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1) })
                     .Build();
 

@@ -83,7 +83,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             // previous data.
             if (emission == null)
                 return;
-            _timer = new EmissionTimer(emission);
+            _timer = new EmissionTimer(emission.StartTimestamp);
 
             // do only on client
             if (!RenderLocation.IsServer)
@@ -197,7 +197,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
                             started.AddComponentParameter(29, "Timestamp", _timer.StartTime);
                             started.AddComponentParameter(30, "DisableHighlight", true);
                             started.AddComponentParameter(31, "DisableUnderline", true);
-                            started.AddComponentParameter(32, "Format", TimestampFormat.Relative);
+                            started.AddComponentParameter(32, "Format", TimestampFormat.RelativeMediumPrecision);
                             started.AddComponentParameter(33, "EnableTooltip", true);
                             started.AddComponentParameter(34, "TooltipFormat", TimestampFormat.LongDateTime);
                             started.AddComponentParameter(35, "TextBefore", "Started ");
@@ -216,7 +216,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
                         ended.AddComponentParameter(41, "Timestamp", _timer.EndTime);
                         ended.AddComponentParameter(42, "DisableHighlight", true);
                         ended.AddComponentParameter(43, "DisableUnderline", true);
-                        ended.AddComponentParameter(44, "Format", TimestampFormat.Relative);
+                        ended.AddComponentParameter(44, "Format", TimestampFormat.RelativeMediumPrecision);
                         ended.AddComponentParameter(45, "EnableTooltip", true);
                         ended.AddComponentParameter(46, "TooltipFormat", TimestampFormat.LongDateTime);
                         ended.CloseComponent();

@@ -67,7 +67,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Guides
                 __builder.AddComponentParameter(16, "DisablePadding", 
                     global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                 __builder.AddComponentParameter(17, "Format", 
-                    global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<QuareRix.StalcraftClan.Globalization.TimestampFormat>(TimestampFormat.RelativeShort));
+                    global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<QuareRix.StalcraftClan.Globalization.TimestampFormat>(TimestampFormat.RelativeLowPrecision));
                 __builder.AddComponentParameter(18, "EnableTooltip", 
                     global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                 __builder.CloseComponent();

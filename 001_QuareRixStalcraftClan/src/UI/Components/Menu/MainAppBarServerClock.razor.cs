@@ -95,7 +95,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Menu
             __builder.AddAttribute(7, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<StalcraftServerTimeText>(8);
-                __builder2.AddComponentParameter(9, "Region", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<QuareRix.StalcraftClan.Utilities.StalcraftRegion>(_region));
+                __builder2.AddComponentParameter(9, "Region", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<QuareRix.StalcraftClan.StalcraftRegion>(_region));
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(10, "\n\n    ");
                 // The popover is wrapped in ClientOnly, so during pre-render only the time text is

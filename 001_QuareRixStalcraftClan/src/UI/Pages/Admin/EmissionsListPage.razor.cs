@@ -154,8 +154,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
         private void OnRegionsChanged(StalcraftRegion regions)
         {
             // make sure we have regions defined, even if none selected
-            if (regions == StalcraftRegion.None)
-                regions = StalcraftRegionExtensions.AllRegions;
+            if (regions == StalcraftRegion.Unknown)
+                regions = StalcraftRegion.All;
 
             // Returning early on an unchanged value avoids a navigation that would add a history
             // entry with the same query.
@@ -216,7 +216,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             // A missing or unparsable region value becomes None rather than AllRegions, unlike
             // OnRegionsChanged.
             _searchFilter.Regions = StalcraftRegionExtensions.TryParseQueryStringValue(QueryRegions, true, out StalcraftRegion regions)
-                ? regions : StalcraftRegion.None;
+                ? regions : StalcraftRegion.Unknown;
             _searchFilter.After = QueryAfter.HasValue ? new UnixTimestamp(QueryAfter.Value) : null;
             _searchFilter.Before = QueryBefore.HasValue ? new UnixTimestamp(QueryBefore.Value) : null;
             // The return value decides whether OnParametersSetAsync refetches.

@@ -42,7 +42,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
         [Inject] private StalcraftClan.Utilities.ClientPreferences.IClientPreferencesProvider<StalcraftClan.Utilities.ClientPreferences.RegionPreferences> RegionPreferencesProvider { get; set; }
         [Inject] private StalcraftClan.Utilities.IResponseOverride ResponseOverride { get; set; }
         [Inject] private UI.Utilities.ICdnUrlResolver CdnUrlResolver { get; set; }
-        [Inject] private Security.ITypedAuthorizationService AuthService { get; set; }
+        [Inject] private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; }
         #endregion
 
         private SystemEventSearchFilter _searchFilter = new SystemEventSearchFilter();

@@ -417,16 +417,16 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
         }
 
         private void NavigateToLeaderboardCategory(CharacterLeaderboardCategory type)
-            => NavigateTo($"/characters/leaderboard/{type.ID}", BuildQueryParams(), preserveScroll: true);
+            => NavigateTo($"/characters/leaderboard/{type.ID}", BuildQueryParams());
 
         // forced to be async by <StalcraftRegionDropdown>, otherwise it won't refresh selected items
         private async Task OnRegionsSelectedAsync(StalcraftRegion regions)
         {
-            // An empty selection is treated as all regions (FlagsMask), so _regions never becomes
+            // An empty selection is treated as all regions (All), so _regions never becomes
             // default from the dropdown, which would otherwise trigger the redirect path in
             // OnParametersSetAsync.
             if (regions == default)
-                regions = StalcraftRegion.FlagsMask;
+                regions = StalcraftRegion.All;
             if (_regions == regions)
                 return;
             
@@ -437,7 +437,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
 
             // Only the query changes here; the route stays the same and OnParametersSetAsync
             // reloads because _regions no longer equals _previousRegions.
-            UpdateQueryParameters(BuildQueryParams(), preserveScroll: true);
+            UpdateQueryParameters(BuildQueryParams());
         }
 
         private void OnLeaderboardCategorySelected(CharacterLeaderboardCategory category)

@@ -321,7 +321,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
         private string GetCharacterLink()
         {
             if (_settings != null)
-                return LinkBuilder.GetCharacterLink(_settings);
+                return LinkBuilder.GetCharacterLink(_settings.Region, _settings.Name);
             // When settings are not loaded, the link is built from the raw route values: the
             // region is trimmed and upper-cased and the name trimmed. For example, " eu " and "Bob
             // " become "/characters/EU/Bob".
@@ -329,7 +329,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
         }
 
         private void RedirectBack(bool replaceHistory)
-            => NavigateTo(GetCharacterLink(), forceLoad: false, replaceHistory: replaceHistory);
+            => NavigateTo(GetCharacterLink(), forceLoad: false, replace: replaceHistory);
 
         private async Task CheckCharacterSettingsAsync()
         {

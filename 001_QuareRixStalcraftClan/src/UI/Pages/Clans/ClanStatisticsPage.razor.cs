@@ -170,7 +170,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             // Forces a render so the loading indicator appears before filtering.
             StateHasChanged();
             // None is treated as All so an empty selection still shows every region.
-            if (region == StalcraftRegion.None)
+            if (region == StalcraftRegion.Unknown)
                 region = StalcraftRegion.All;
             this._region = region;
             FilterForRegion();
@@ -183,7 +183,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             IReadOnlyDictionary<StalcraftFaction, IEnumerable<RegionFactionClanStatisticsInfo>> Filter(IEnumerable<RegionFactionClanStatisticsInfo> stats)
             {
                 // Regions are flags; a record is kept when its region is one of the selected ones.
-                if (_region != StalcraftRegion.None && _region != StalcraftRegion.All)
+                if (_region != StalcraftRegion.Unknown && _region != StalcraftRegion.All)
                     stats = stats.Where(r => _region.HasFlagFast(r.Region));
 
                 return stats.GroupBy(e => e.Faction)

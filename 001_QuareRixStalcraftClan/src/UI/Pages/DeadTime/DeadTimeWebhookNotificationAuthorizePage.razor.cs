@@ -41,7 +41,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.DeadTime
         [Inject]
         private IDeadTimeNotificationProvider Subscriber { get; set; }
         [Inject]
-        private Security.IDiscordLoginRedirect DiscordRedirect { get; set; }
+        private QuareRix.StalcraftClan.UI.Security.IDiscordLoginRedirect DiscordRedirect { get; set; }
         [Inject]
         private IClientPreferencesProvider<RegionPreferences> RegionPreferencesProvider { get; set; }
         [Inject]

@@ -471,7 +471,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Emissions
         /// Durations are always formatted with seconds included.
         /// </summary>
         private string FormatDuration(TimeSpan duration)
-            => DurationFormatter.Format(duration, TimePeriodFormat.WithSeconds);
+            => DurationFormatter.Format(duration, TimePeriodFormat.HighPrecision);
 
         /// <summary>
         /// The static cache is filled on first use with text from the first instance's formatter.

@@ -35,7 +35,7 @@ namespace QuareRix.StalcraftClan.Security.RequestMatching.Conditions
             this.MatchType = matchType;
         }
 
-        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex
+        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex or StringRequestMatchType.NotRegex
             ? new Regex(Value ?? string.Empty, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.CultureInvariant)
             : null;
         /// <inheritdoc />

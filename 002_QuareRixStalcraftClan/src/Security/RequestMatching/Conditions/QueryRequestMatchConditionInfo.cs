@@ -44,7 +44,7 @@ namespace QuareRix.StalcraftClan.Security.RequestMatching.Conditions
         /// <inheritdoc/>
         public override int GetHashCode() => HashCode.Combine(Value, MatchType);
 
-        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex
+        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex or StringRequestMatchType.NotRegex
             ? new Regex(Value ?? string.Empty, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.CultureInvariant)
             : null;
         /// <inheritdoc />

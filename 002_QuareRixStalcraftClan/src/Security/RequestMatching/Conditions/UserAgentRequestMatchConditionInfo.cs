@@ -18,7 +18,7 @@ namespace QuareRix.StalcraftClan.Security.RequestMatching.Conditions
         [JsonProperty("matchType")]
         public StringRequestMatchType MatchType { get; set; }
 
-        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex
+        private Regex? GetMatchRegex() => MatchType is StringRequestMatchType.Regex or StringRequestMatchType.NotRegex
             ? new Regex(Value ?? string.Empty, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.CultureInvariant)
             : null;
         /// <inheritdoc />

@@ -33,13 +33,13 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Auditing
         [Inject]
         private ISystemEventContentComponentPicker ComponentPicker { get; set; }
         [Inject]
-        private Security.IUserContext UserContext { get; set; }
+        private global::QuareRix.StalcraftClan.Security.IUserContext UserContext { get; set; }
         [Inject]
         private IRenderLocation RenderLocation { get; set; }
         [Inject]
         private UI.Utilities.ICdnUrlResolver CdnUrlResolver { get; set; }
         [Inject]
-        private Security.ITypedAuthorizationService AuthService { get; set; }
+        private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; }
         #endregion
 
         /// <summary>

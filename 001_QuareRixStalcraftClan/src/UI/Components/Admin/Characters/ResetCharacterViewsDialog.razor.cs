@@ -118,7 +118,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Characters
                 {
                     lastView.OpenComponent<InlineTimestamp>(29);
                     lastView.AddComponentParameter(30, "Timestamp", this.LastViewTimestamp);
-                    lastView.AddComponentParameter(31, "Format", TimestampFormat.RelativeTime);
+                    lastView.AddComponentParameter(31, "Format", TimestampFormat.RelativeMediumPrecision);
                     lastView.AddComponentParameter(32, "DisableHighlight", true);
                     lastView.AddComponentParameter(33, "DisablePadding", true);
                     lastView.AddComponentParameter(34, "EnableTooltip", true);
@@ -152,13 +152,13 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Characters
         #region Services
 
         [Inject]
-        private Security.IUserContext UserContext { get; set; }
+        private global::QuareRix.StalcraftClan.Security.IUserContext UserContext { get; set; }
         [Inject]
         private IRenderLocation RenderLocation { get; set; }
         [Inject]
         private UI.Utilities.ICdnUrlResolver CdnUrlResolver { get; set; }
         [Inject]
-        private Security.ITypedAuthorizationService AuthService { get; set; }
+        private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; }
 
         #endregion
     }

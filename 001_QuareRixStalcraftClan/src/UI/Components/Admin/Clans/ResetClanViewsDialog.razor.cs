@@ -120,7 +120,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Clans
 					line.AddComponentParameter(35, "Timestamp", LastViewTimestamp);
 					// Relative text is shown inline while the tooltip gives the full date and
 					// time.
-					line.AddComponentParameter(36, "Format", TimestampFormat.Relative);
+					line.AddComponentParameter(36, "Format", TimestampFormat.RelativeMediumPrecision);
 					line.AddComponentParameter(37, "DisableHighlight", true);
 					line.AddComponentParameter(38, "DisablePadding", true);
 					line.AddComponentParameter(39, "EnableTooltip", true);

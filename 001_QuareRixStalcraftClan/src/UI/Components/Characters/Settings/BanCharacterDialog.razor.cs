@@ -161,9 +161,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                             // like 400 days reads both ways.
                             expiryBuilder.OpenComponent<InlineTimePeriod>(52);
                             expiryBuilder.AddComponentParameter(53, "Period", this.Ban.Duration.Value);
-                            expiryBuilder.AddComponentParameter(54, "Format", TimePeriodFormat.Day);
+                            expiryBuilder.AddComponentParameter(54, "Format", TimePeriodFormat.LowPrecisionWithoutWeeks);
                             expiryBuilder.AddComponentParameter(55, "EnableTooltip", true);
-                            expiryBuilder.AddComponentParameter(56, "TooltipFormat", TimePeriodFormat.Year);
+                            expiryBuilder.AddComponentParameter(56, "TooltipFormat", TimePeriodFormat.LowPrecision);
                             expiryBuilder.AddComponentParameter(57, "DisableHighlight", true);
                             expiryBuilder.CloseComponent();
                             expiryBuilder.AddMarkupContent(58, "\n                    ");
@@ -174,7 +174,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                             // approximately. The real expiry depends on when the request is
                             // applied.
                             expiryBuilder.AddComponentParameter(60, "Timestamp", DateTime.UtcNow.Add(this.Ban.Duration.Value));
-                            expiryBuilder.AddComponentParameter(61, "Format", TimestampFormat.Default);
+                            expiryBuilder.AddComponentParameter(61, "Format", TimestampFormat.LongDateTime);
                             expiryBuilder.AddComponentParameter(62, "EnableTooltip", false);
                             expiryBuilder.AddComponentParameter(63, "DisableHighlight", true);
                             expiryBuilder.AddComponentParameter(64, "DisableUnderline", true);

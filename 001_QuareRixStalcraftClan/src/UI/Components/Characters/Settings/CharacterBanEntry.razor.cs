@@ -123,8 +123,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                     issued.AddAttribute(39, "DisableHighlight", true);
                     issued.AddAttribute(40, "DisablePadding", true);
                     issued.AddAttribute(41, "EnableTooltip", true);
-                    issued.AddAttribute(42, "Format", TimestampFormat.RelativePast);
-                    issued.AddAttribute(43, "TooltipFormat", TimestampFormat.Default);
+                    issued.AddAttribute(42, "Format", TimestampFormat.RelativeMediumPrecision);
+                    issued.AddAttribute(43, "TooltipFormat", TimestampFormat.LongDateTime);
                     issued.CloseComponent();
                 }));
                 content.CloseComponent();
@@ -148,7 +148,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                     duration.AddAttribute(53, "DisablePadding", true);
                     duration.AddAttribute(54, "DisableUnderline", true);
                     duration.AddAttribute(55, "EnableTooltip", false);
-                    duration.AddAttribute(56, "Format", TimePeriodFormat.Default);
+                    duration.AddAttribute(56, "Format", TimePeriodFormat.MediumPrecision);
                     duration.CloseComponent();
                 }));
                 content.CloseComponent();
@@ -169,8 +169,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                         expiration.AddAttribute(63, "DisableHighlight", true);
                         expiration.AddAttribute(64, "DisablePadding", true);
                         expiration.AddAttribute(65, "EnableTooltip", true);
-                        expiration.AddAttribute(66, "Format", TimestampFormat.Relative);
-                        expiration.AddAttribute(67, "TooltipFormat", TimestampFormat.Default);
+                        expiration.AddAttribute(66, "Format", TimestampFormat.RelativeMediumPrecision);
+                        expiration.AddAttribute(67, "TooltipFormat", TimestampFormat.LongDateTime);
                         expiration.CloseComponent();
                     }));
                     content.CloseComponent();

@@ -66,28 +66,28 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                 // Options are listed explicitly. A new CharacterBanType member will not appear
                 // here unless it is added by hand.
                 items.OpenComponent<MudSelectItem<CharacterBanType>>(12);
-                items.AddAttribute(13, "Value", CharacterBanType.Applications);
+                items.AddAttribute(13, "Value", CharacterBanType.Views);
                 items.AddAttribute(14, "ChildContent", (RenderFragment)(item =>
                 {
-                    item.AddContent(15, CharacterBanType.Applications.GetDisplayName());
+                    item.AddContent(15, CharacterBanType.Views.GetDisplayName());
                 }));
                 items.CloseComponent();
                 items.AddMarkupContent(16, "\n    ");
 
                 items.OpenComponent<MudSelectItem<CharacterBanType>>(17);
-                items.AddAttribute(18, "Value", CharacterBanType.Events);
+                items.AddAttribute(18, "Value", CharacterBanType.Leaderboard);
                 items.AddAttribute(19, "ChildContent", (RenderFragment)(item =>
                 {
-                    item.AddContent(20, CharacterBanType.Events.GetDisplayName());
+                    item.AddContent(20, CharacterBanType.Leaderboard.GetDisplayName());
                 }));
                 items.CloseComponent();
                 items.AddMarkupContent(21, "\n    ");
 
                 items.OpenComponent<MudSelectItem<CharacterBanType>>(22);
-                items.AddAttribute(23, "Value", CharacterBanType.Full);
+                items.AddAttribute(23, "Value", CharacterBanType.DisplayingDescription);
                 items.AddAttribute(24, "ChildContent", (RenderFragment)(item =>
                 {
-                    item.AddContent(25, CharacterBanType.Full.GetDisplayName());
+                    item.AddContent(25, CharacterBanType.DisplayingDescription.GetDisplayName());
                 }));
                 items.CloseComponent();
             }));

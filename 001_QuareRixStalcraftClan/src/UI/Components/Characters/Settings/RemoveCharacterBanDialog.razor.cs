@@ -184,7 +184,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                         {
                             field.OpenComponent<InlineTimePeriod>(57);
                             field.AddComponentParameter(58, "Period", Ban.Duration.Value);
-                            field.AddComponentParameter(59, "Format", TimePeriodFormat.Full);
+                            field.AddComponentParameter(59, "Format", TimePeriodFormat.HighPrecision);
                             // The tooltip is turned off here, unlike the expiry field, because the
                             // full format already spells out the whole period.
                             field.AddComponentParameter(60, "EnableTooltip", false);
@@ -211,7 +211,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                         {
                             field.OpenComponent<InlineTimestamp>(71);
                             field.AddComponentParameter(72, "Timestamp", Ban.ExpirationTime.Value);
-                            field.AddComponentParameter(73, "Format", TimestampFormat.Relative);
+                            field.AddComponentParameter(73, "Format", TimestampFormat.RelativeMediumPrecision);
                             field.AddComponentParameter(74, "EnableTooltip", true);
                             field.AddComponentParameter(75, "TooltipFormat", TimestampFormat.FullDateTime);
                             field.AddComponentParameter(76, "DisableHighlight", true);

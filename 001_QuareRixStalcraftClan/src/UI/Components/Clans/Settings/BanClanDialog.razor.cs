@@ -203,9 +203,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Settings
 
                 builder.OpenComponent<InlineTimePeriod>(57);
                 builder.AddComponentParameter(58, "Period", duration);
-                builder.AddComponentParameter(59, "Format", TimePeriodFormat.Long);
+                builder.AddComponentParameter(59, "Format", TimePeriodFormat.MediumPrecision);
                 builder.AddComponentParameter(60, "EnableTooltip", true);
-                builder.AddComponentParameter(61, "TooltipFormat", TimePeriodFormat.Full);
+                builder.AddComponentParameter(61, "TooltipFormat", TimePeriodFormat.HighPrecision);
                 builder.AddComponentParameter(62, "DisableHighlight", true);
                 builder.CloseComponent();
                 builder.AddMarkupContent(63, "\n                    ");
@@ -214,7 +214,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Settings
                 // Recomputed from the current clock on every render, so the shown date is only an
                 // estimate of the real expiry and is labelled "approx.".
                 builder.AddComponentParameter(65, "Timestamp", DateTime.UtcNow.Add(duration));
-                builder.AddComponentParameter(66, "Format", TimestampFormat.Default);
+                builder.AddComponentParameter(66, "Format", TimestampFormat.LongDateTime);
                 builder.AddComponentParameter(67, "EnableTooltip", false);
                 builder.AddComponentParameter(68, "DisableHighlight", true);
                 builder.AddComponentParameter(69, "DisableUnderline", true);

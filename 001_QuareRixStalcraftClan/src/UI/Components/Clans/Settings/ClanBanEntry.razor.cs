@@ -124,7 +124,7 @@ public class ClanBanEntry : ComponentBase
                 issued.AddComponentParameter(40, "DisablePadding", true);
                 issued.AddComponentParameter(41, "EnableTooltip", true);
                 issued.AddComponentParameter(42, "Format", TimestampFormat.LongDate);
-                issued.AddComponentParameter(43, "TooltipFormat", TimestampFormat.Default);
+                issued.AddComponentParameter(43, "TooltipFormat", TimestampFormat.LongDateTime);
                 issued.CloseComponent();
             }));
             stack.CloseComponent();
@@ -146,7 +146,7 @@ public class ClanBanEntry : ComponentBase
                 duration.AddComponentParameter(53, "DisablePadding", true);
                 duration.AddComponentParameter(54, "DisableUnderline", true);
                 duration.AddComponentParameter(55, "EnableTooltip", false);
-                duration.AddComponentParameter(56, "Format", TimePeriodFormat.Default);
+                duration.AddComponentParameter(56, "Format", TimePeriodFormat.MediumPrecision);
                 duration.CloseComponent();
             }));
             stack.CloseComponent();
@@ -166,8 +166,8 @@ public class ClanBanEntry : ComponentBase
                     expiration.AddComponentParameter(63, "DisableHighlight", true);
                     expiration.AddComponentParameter(64, "DisablePadding", true);
                     expiration.AddComponentParameter(65, "EnableTooltip", true);
-                    expiration.AddComponentParameter(66, "Format", TimestampFormat.Relative);
-                    expiration.AddComponentParameter(67, "TooltipFormat", TimestampFormat.Default);
+                    expiration.AddComponentParameter(66, "Format", TimestampFormat.RelativeMediumPrecision);
+                    expiration.AddComponentParameter(67, "TooltipFormat", TimestampFormat.LongDateTime);
                     expiration.CloseComponent();
                 }));
                 stack.CloseComponent();

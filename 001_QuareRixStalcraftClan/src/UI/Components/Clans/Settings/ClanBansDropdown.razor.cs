@@ -66,7 +66,7 @@ public class ClanBansDropdown : ComponentBase
         {
             // Only these four types are offered, in this order. Any other ClanBanType value can
             // still be passed in through Value, but it cannot be chosen here.
-            ClanBanType[] types = { ClanBanType.Banned, ClanBanType.ChatMuted, ClanBanType.EventsBlocked, ClanBanType.ApplicationsBlocked };
+            ClanBanType[] types = { ClanBanType.Global, ClanBanType.AnyEditing, ClanBanType.Views, ClanBanType.DisplayingDescription };
             foreach (ClanBanType type in types)
             {
                 // Every item shares sequence number 12. This works because each item is produced

@@ -169,7 +169,7 @@ public class RemoveClanBanDialog : ComponentBase
                         // period.
                         field.OpenComponent<InlineTimePeriod>(62);
                         field.AddComponentParameter(63, "Period", Ban.Duration.Value);
-                        field.AddComponentParameter(64, "Format", TimePeriodFormat.Long);
+                        field.AddComponentParameter(64, "Format", TimePeriodFormat.MediumPrecision);
                         field.AddComponentParameter(65, "EnableTooltip", false);
                         field.AddComponentParameter(66, "DisableUnderline", false);
                         field.AddComponentParameter(67, "DisableHighlight", true);
@@ -194,7 +194,7 @@ public class RemoveClanBanDialog : ComponentBase
                     {
                         field.OpenComponent<InlineTimestamp>(76);
                         field.AddComponentParameter(77, "Timestamp", Ban.ExpirationTime.Value);
-                        field.AddComponentParameter(78, "Format", TimestampFormat.Relative);
+                        field.AddComponentParameter(78, "Format", TimestampFormat.RelativeMediumPrecision);
                         // Relative time is shown inline, and the exact date and time appears in
                         // the tooltip.
                         field.AddComponentParameter(79, "EnableTooltip", true);

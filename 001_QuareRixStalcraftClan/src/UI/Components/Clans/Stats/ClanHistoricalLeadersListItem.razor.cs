@@ -116,10 +116,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
                         // Parameters are set by string name, so they break silently if
                         // InlineTimestamp's parameters are renamed.
                         until.AddComponentParameter(27, "Timestamp", UntilTimestamp);
-                        until.AddComponentParameter(28, "Format", TimestampFormat.Relative);
+                        until.AddComponentParameter(28, "Format", TimestampFormat.RelativeMediumPrecision);
                         until.AddComponentParameter(29, "DisableHighlight", true);
                         until.AddComponentParameter(30, "EnableTooltip", true);
-                        until.AddComponentParameter(31, "TooltipFormat", TimestampFormat.Full);
+                        until.AddComponentParameter(31, "TooltipFormat", TimestampFormat.FullDateTime);
                         until.CloseComponent();
                     }));
                     stack.CloseComponent();

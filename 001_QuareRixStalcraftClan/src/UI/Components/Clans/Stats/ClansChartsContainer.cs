@@ -260,7 +260,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
         /// </summary>
         private Task OnRegionChangedAsync(StalcraftRegion region)
         {
-            if (region is StalcraftRegion.None)
+            if (region is StalcraftRegion.Unknown)
                 region = StalcraftRegion.EU | StalcraftRegion.NA | StalcraftRegion.SEA | StalcraftRegion.RU;
 
             if (Regions == region)
@@ -340,8 +340,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
         /// None is widened to every region so that an empty flags value still gives a non-empty
         /// array. CanSplitRegions and the split count rely on that.
         /// </summary>
-        private StalcraftRegion[] GetRegions() => (Regions is StalcraftRegion.None ? StalcraftRegion.EU | StalcraftRegion.NA | StalcraftRegion.SEA | StalcraftRegion.RU : Regions).GetSetFlagsValues().ToArray();
-        private StalcraftFaction[] GetFactions() => (Factions is StalcraftFaction.None ? StalcraftFaction.Duty | StalcraftFaction.Freedom | StalcraftFaction.Mercenaries | StalcraftFaction.Covenant : Factions).GetSetFlagsValues().ToArray();
+        private StalcraftRegion[] GetRegions() => (Regions is StalcraftRegion.Unknown ? StalcraftRegion.EU | StalcraftRegion.NA | StalcraftRegion.SEA | StalcraftRegion.RU : Regions).GetSetFlagsValues().ToArray();
+        private StalcraftFaction[] GetFactions() => (Factions == default ? StalcraftFaction.Duty | StalcraftFaction.Freedom | StalcraftFaction.Mercenaries | StalcraftFaction.Covenant : Factions).GetSetFlagsValues().ToArray();
 
         /// <summary>
         /// The last-seen values are recorded even when Stats is null, so the next parameter pass

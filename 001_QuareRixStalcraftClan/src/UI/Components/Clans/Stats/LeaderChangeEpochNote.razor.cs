@@ -52,7 +52,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
                     content.AddComponentParameter(5, "Timestamp", _epochLocal);
                     content.AddComponentParameter(6, "Format", TimestampFormat.ShortDate);
                     content.AddComponentParameter(7, "EnableTooltip", true);
-                    content.AddComponentParameter(8, "TooltipFormat", TimestampFormat.Default);
+                    content.AddComponentParameter(8, "TooltipFormat", TimestampFormat.LongDateTime);
                     content.AddComponentParameter(9, "DisableHighlight", true);
                     content.AddComponentParameter(10, "DisablePadding", true);
                     content.CloseComponent();

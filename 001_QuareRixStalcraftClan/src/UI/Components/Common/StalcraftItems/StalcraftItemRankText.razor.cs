@@ -35,13 +35,13 @@ namespace QuareRix.StalcraftClan.UI.Components.Common.StalcraftItems
 
         #region Injects
         [Inject]
-        private Security.IUserContext UserContext { get; set; }
+        private global::QuareRix.StalcraftClan.Security.IUserContext UserContext { get; set; }
         [Inject]
         private IRenderLocation RenderLocation { get; set; }
         [Inject]
         private ICdnUrlResolver CdnUrlResolver { get; set; }
         [Inject]
-        private Security.ITypedAuthorizationService AuthService { get; set; }
+        private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; }
         #endregion
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -10,7 +10,7 @@ using QuareRix.StalcraftClan.UI.Components.Common;
 using QuareRix.StalcraftClan.UI.Components.Rendering;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Utilities;
-using QuareRix.StalcraftClan.Utilities.AprilFools;
+using static QuareRix.StalcraftClan.Utilities.AprilFools;
 using Microsoft.JSInterop;
 using System.Threading;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -107,9 +107,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions.AprilFools2023
                                     __builder6.AddComponentParameter(1, "Timestamp", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<DateTime>(_nextEmission));
                                     __builder6.AddComponentParameter(2, "DisableHighlight", (object)    (global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true)));
                                     __builder6.AddComponentParameter(3, "DisableUnderline", (object)    (global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true)));
-                                    __builder6.AddComponentParameter(4, "Format", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::QuareRix.StalcraftClan.Globalization.TimestampFormat>((global::QuareRix.StalcraftClan.Globalization.TimestampFormat)(global::QuareRix.StalcraftClan.Globalization.TimestampFormat.RelativeAndSimple)));
+                                    __builder6.AddComponentParameter(4, "Format", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::QuareRix.StalcraftClan.Globalization.TimestampFormat>((global::QuareRix.StalcraftClan.Globalization.TimestampFormat)(global::QuareRix.StalcraftClan.Globalization.TimestampFormat.RelativeLowPrecision)));
                                     __builder6.AddComponentParameter(5, "EnableTooltip", (object)        (global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true)));
-                                    __builder6.AddComponentParameter(6, "TooltipFormat", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::QuareRix.StalcraftClan.Globalization.TimestampFormat>((global::QuareRix.StalcraftClan.Globalization.TimestampFormat)(global::QuareRix.StalcraftClan.Globalization.TimestampFormat.DateWithDayOfWeek)));
+                                    __builder6.AddComponentParameter(6, "TooltipFormat", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::QuareRix.StalcraftClan.Globalization.TimestampFormat>((global::QuareRix.StalcraftClan.Globalization.TimestampFormat)(global::QuareRix.StalcraftClan.Globalization.TimestampFormat.FullDate)));
                                     __builder6.CloseComponent();
                                 }
                                 ));

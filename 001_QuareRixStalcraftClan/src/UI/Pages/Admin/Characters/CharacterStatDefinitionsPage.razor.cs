@@ -325,10 +325,10 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
         }
 
         /// <summary>
-        /// New stats default to the Lowest winning condition. Updated stats pass in their stored
+        /// New stats default to the Lesser winning condition. Updated stats pass in their stored
         /// condition instead.
         /// </summary>
-        private CharacterStatDefinition BuildNewStatDefinition(StalcraftApiCharacterStatDefinition apiStat, int order, CharacterStatCompareWinningCondition winningCondition = CharacterStatCompareWinningCondition.Lowest)
+        private CharacterStatDefinition BuildNewStatDefinition(StalcraftApiCharacterStatDefinition apiStat, int order, CharacterStatCompareWinningCondition winningCondition = CharacterStatCompareWinningCondition.Lesser)
             => new CharacterStatDefinition(apiStat.ID, apiStat.ApiType, apiStat.Category, apiStat.Name.Lines)
             {
                 Order = order,

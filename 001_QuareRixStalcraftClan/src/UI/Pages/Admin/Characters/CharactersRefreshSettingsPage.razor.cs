@@ -363,7 +363,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                     text.AddComponentParameter(3, "DisableUnderline", true);
                     text.AddComponentParameter(4, "EnableTooltip", false);
                     text.AddComponentParameter(5, "Period", GetDisplayRefreshTime());
-                    text.AddComponentParameter(6, "Format", TimePeriodFormat.Full);
+                    text.AddComponentParameter(6, "Format", TimePeriodFormat.HighPrecision);
                     text.CloseComponent();
 
                     if (IsLimitedByRefreshCooldown || IsLimitedByRefreshRate)

@@ -84,7 +84,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
         /// changes which URLs carry a sort parameter.
         /// </summary>
         private CharacterSearchFilter _searchFilter = new CharacterSearchFilter() { Sort = _defaultSort };
-        private const CharacterSort _defaultSort = CharacterSort.MostRecentlyStored;
+        private const CharacterSort _defaultSort = CharacterSort.StoredTimestampDesc;
         private CharacterSearchFilter _previousSearchFilter;
         private CharactersSummary _summary;
 
@@ -92,16 +92,16 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
 
         private static readonly CharacterSort[] _sortOptions = new CharacterSort[]
         {
-            CharacterSort.MostRecentlyStored,
-            CharacterSort.LeastRecentlyStored,
-            CharacterSort.MostViews,
-            CharacterSort.LeastViews,
-            CharacterSort.MostRecentlyRefreshed,
-            CharacterSort.LeastRecentlyRefreshed,
-            CharacterSort.MostClanChanges,
-            CharacterSort.LeastClanChanges,
-            CharacterSort.MostNameChanges,
-            CharacterSort.LeastNameChanges,
+            CharacterSort.StoredTimestampDesc,
+            CharacterSort.StoredTimestampAsc,
+            CharacterSort.ViewsDesc,
+            CharacterSort.ViewsAsc,
+            CharacterSort.RefreshedTimestampDesc,
+            CharacterSort.RefreshedTimestampAsc,
+            CharacterSort.LastViewDesc,
+            CharacterSort.LastViewAsc,
+            CharacterSort.NameAsc,
+            CharacterSort.NameDesc,
         };
 
         #region Rendering
@@ -301,17 +301,17 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                 builder.OpenElement(9, "td");
                 // With no views there is no meaningful last view time, so a dash is shown.
                 if (character.TotalViews > 0)
-                    RenderTimestamp(builder, 10, character.LastViewTimestamp, TimestampFormat.Relative);
+                    RenderTimestamp(builder, 10, character.LastViewTimestamp, TimestampFormat.RelativeMediumPrecision);
                 else
                     builder.AddContent(17, "--");
                 builder.CloseElement();
 
                 builder.OpenElement(18, "td");
-                RenderTimestamp(builder, 19, character.RefreshedTimestamp, TimestampFormat.RelativeShort);
+                RenderTimestamp(builder, 19, character.RefreshedTimestamp, TimestampFormat.RelativeLowPrecision);
                 builder.CloseElement();
 
                 builder.OpenElement(26, "td");
-                RenderTimestamp(builder, 27, character.StoredTimestamp, TimestampFormat.Relative);
+                RenderTimestamp(builder, 27, character.StoredTimestamp, TimestampFormat.RelativeMediumPrecision);
                 builder.CloseElement();
 
                 builder.OpenElement(34, "td");
@@ -367,7 +367,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
             builder.AddAttribute(sequence + 3, "DisablePadding", true);
             builder.AddAttribute(sequence + 4, "Format", format);
             builder.AddAttribute(sequence + 5, "EnableTooltip", true);
-            builder.AddAttribute(sequence + 6, "TooltipFormat", TimestampFormat.Full);
+            builder.AddAttribute(sequence + 6, "TooltipFormat", TimestampFormat.FullDateTime);
             builder.CloseComponent();
         }
         #endregion
@@ -437,7 +437,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                     // The snapshot is kept only on the client, so a prerendered result never stops
                     // the client from loading again. It is a clone because _searchFilter keeps
                     // being changed in place by the filter fields.
-                    _previousSearchFilter = _searchFilter.Clone();
+                    _previousSearchFilter = (CharacterSearchFilter)_searchFilter.Clone();
                     Log.LogDebug("{Count} stored characters received from the server", PaginatedResults.Count);
                 }
             }
@@ -513,11 +513,11 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
             // size is whatever the filter was created with, and is not read from the query.
             _searchFilter.Limit = ItemsPerPage;
 
-            _searchFilter.Sort = CharacterSortExtensions.TryParseQueryStringValue(QuerySort, allowNull: true, out CharacterSort sort) ? sort : _defaultSort;
+            _searchFilter.Sort = CharacterSortExtensions.TryParseQueryStringValue(QuerySort, out CharacterSort sort) ? sort : _defaultSort;
             _searchFilter.Name = QueryName;
             // A missing or unparsable regions value falls back to None, meaning no region filter.
             // The same applies to sort, which falls back to the default.
-            _searchFilter.Regions = StalcraftRegionExtensions.TryParseQueryStringValue(QueryRegions, allowNull: true, out StalcraftRegion regions) ? regions : StalcraftRegion.None;
+            _searchFilter.Regions = StalcraftRegionExtensions.TryParseQueryStringValue(QueryRegions, out StalcraftRegion regions) ? regions : StalcraftRegion.Unknown;
             _searchFilter.MinFactionChanges = QueryMinFactionChanges;
             _searchFilter.MinClanChanges = QueryMinClanChanges;
             _searchFilter.MinNameChanges = QueryMinNameChanges;

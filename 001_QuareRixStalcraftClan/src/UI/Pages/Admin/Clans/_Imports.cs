@@ -20,7 +20,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
         private UI.Utilities.ICdnUrlResolver CdnUrlResolver { get; set; }
 
         [Inject]
-        private Security.ITypedAuthorizationService AuthService { get; set; }
+        private global::QuareRix.StalcraftClan.Security.ITypedAuthorizationService AuthService { get; set; }
 
         /// <summary>
         /// Renders nothing; its injected services are requested but never used.

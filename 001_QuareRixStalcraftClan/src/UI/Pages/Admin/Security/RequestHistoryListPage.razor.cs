@@ -173,7 +173,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 
 			// Searching only changes the URL; the actual fetch runs from OnParametersSetAsync once
 			// the new query parameters arrive.
-			NavigateToPage(page, BuildQueryParams(), replaceHistory: false);
+			NavigateToPage(page, BuildQueryParams(), replace: false);
 			ToggleLoading(false);
 		}
 
@@ -323,7 +323,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 			if (SortOrderExtensions.TryParseQueryStringValue(QuerySort, out SortOrder sort))
 				_searchFilter.Sort = sort;
 			else
-				_searchFilter.Sort = SortOrder.DateDescending;
+				_searchFilter.Sort = SortOrder.Descending;
 
 			_searchFilter.Address = QueryAddress;
 			_searchFilter.Path = QueryPath != null ? System.Web.HttpUtility.UrlDecode(QueryPath) : null;
@@ -351,7 +351,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				[QueryParams.After] = _searchFilter.After?.Value,
 				[QueryParams.Before] = _searchFilter.Before?.Value,
 				[QueryParams.Bot] = _searchFilter.Bot,
-				[QueryParams.Sort] = _searchFilter.Sort == SortOrder.DateDescending ? null : _searchFilter.Sort.ToQueryStringValue(),
+				[QueryParams.Sort] = _searchFilter.Sort == SortOrder.Descending ? null : _searchFilter.Sort.ToQueryStringValue(),
 			};
 
 			return queryParams;

@@ -198,13 +198,13 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
                         item.AddAttribute(85, "ChildContent", (RenderFragment)(select =>
                         {
                             select.OpenComponent<MudSelectItem<UserSort>>(86);
-                            select.AddComponentParameter(87, "Value", UserSort.Name);
-                            select.AddAttribute(88, "ChildContent", (RenderFragment)(option => option.AddContent(89, UserSort.Name.GetDisplayName())));
+                            select.AddComponentParameter(87, "Value", UserSort.FirstLoginDateDesc);
+                            select.AddAttribute(88, "ChildContent", (RenderFragment)(option => option.AddContent(89, UserSort.FirstLoginDateDesc.GetDisplayName())));
                             select.CloseComponent();
 
                             select.OpenComponent<MudSelectItem<UserSort>>(91);
-                            select.AddComponentParameter(92, "Value", UserSort.FirstLogin);
-                            select.AddAttribute(93, "ChildContent", (RenderFragment)(option => option.AddContent(94, UserSort.FirstLogin.GetDisplayName())));
+                            select.AddComponentParameter(92, "Value", UserSort.FirstLoginDateAsc);
+                            select.AddAttribute(93, "ChildContent", (RenderFragment)(option => option.AddContent(94, UserSort.FirstLoginDateAsc.GetDisplayName())));
                             select.CloseComponent();
                         }));
                         item.CloseComponent();
@@ -368,7 +368,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
 
         private void PerformSearch(int page)
         {
-            NavigateToPage(page, BuildQueryParams(), force: false, replace: false);
+            NavigateToPage(page, BuildQueryParams(), forceLoad: false, replace: false);
             // Only changes the URL. The actual fetch happens when the query parameters come back
             // through OnParametersSetAsync.
             ToggleLoading(false);
@@ -463,9 +463,9 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
             // dropped, so "a,,b" yields ["a", "b"].
             _searchFilter.Roles = this.QueryRoles?.Split(',', StringSplitOptions.RemoveEmptyEntries) ?? Array.Empty<string>();
 
-            // A missing or unparseable sort value falls back to Name, the same default that
+            // A missing or unparseable sort value falls back to FirstLoginDateDesc, the same default that
             // BuildQueryParams leaves out.
-            _searchFilter.Sort = UserSortExtensions.TryParseQueryStringValue(this.QueryOrderBy, true, out UserSort sort) ? sort : UserSort.Name;
+            _searchFilter.Sort = UserSortExtensions.TryParseQueryStringValue(this.QueryOrderBy, true, out UserSort sort) ? sort : UserSort.FirstLoginDateDesc;
 
             // True when the filter rebuilt from the query differs from the last one loaded on the
             // client, Skip and Limit included. _previousSearchFilter is only set during client
@@ -475,14 +475,14 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
 
         /// <summary>
         /// Default or blank values map to null, so LoadQueryParams reads the URL back into the same
-        /// filter. Roles ["a", "b"] become "a,b", and Sort is emitted only when it is not Name.
+        /// filter. Roles ["a", "b"] become "a,b", and Sort is emitted only when it is not FirstLoginDateDesc.
         /// </summary>
         public Dictionary<string, object> BuildQueryParams() => new Dictionary<string, object>(capacity: 6, StringComparer.OrdinalIgnoreCase)
         {
             [QueryParams.ID] = string.IsNullOrWhiteSpace(_searchFilter.ID) ? null : _searchFilter.ID.Trim(),
             [QueryParams.Name] = string.IsNullOrWhiteSpace(_searchFilter.Name) ? null : _searchFilter.Name?.Trim(),
             [QueryParams.Roles] = _searchFilter.Roles?.Any() != true ? null : string.Join(',', _searchFilter.Roles),
-            [QueryParams.Sort] = _searchFilter.Sort == UserSort.Name ? null : _searchFilter.Sort.ToQueryStringValue(),
+            [QueryParams.Sort] = _searchFilter.Sort == UserSort.FirstLoginDateDesc ? null : _searchFilter.Sort.ToQueryStringValue(),
         };
 
         private static class QueryParams

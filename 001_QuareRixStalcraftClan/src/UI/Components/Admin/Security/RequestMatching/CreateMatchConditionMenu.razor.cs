@@ -57,20 +57,20 @@ public class CreateMatchConditionMenu : ComponentBase
 
 	/// <summary>
 	/// Each item only raises Created with a fresh default condition; the parent decides whether to
-	/// add it. Text conditions start with a null value and match type Any.
+	/// add it. Text conditions start with a null value and match type Contains.
 	/// </summary>
 	private Task OnCreatePathMatchConditionClickedAsync() =>
-		this.Created.InvokeAsync(new PathRequestMatchConditionInfo(null, StringRequestMatchType.Any));
+		this.Created.InvokeAsync(new PathRequestMatchConditionInfo(null, StringRequestMatchType.Contains));
 
     private Task OnCreateQueryMatchConditionClickedAsync() =>
-		this.Created.InvokeAsync(new QueryRequestMatchConditionInfo(null, StringRequestMatchType.Any));
+		this.Created.InvokeAsync(new QueryRequestMatchConditionInfo(null, StringRequestMatchType.Contains));
 
     private Task OnCreateUserAgentMatchConditionClickedAsync() =>
-		this.Created.InvokeAsync(new UserAgentRequestMatchConditionInfo(null, StringRequestMatchType.Any));
+		this.Created.InvokeAsync(new UserAgentRequestMatchConditionInfo(null, StringRequestMatchType.Contains));
 
     /// <summary>
-    /// New IP conditions start with a null address and private addresses not allowed.
+    /// New IP conditions start with a null address and are not negated.
     /// </summary>
     private Task OnCreateIPAddressMatchConditionClickedAsync() =>
-		this.Created.InvokeAsync(new IPAddressRequestMatchConditionInfo(null, allowPrivate: false));
+		this.Created.InvokeAsync(new IPAddressRequestMatchConditionInfo(null, negate: false));
 }

@@ -12,22 +12,22 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Security.RequestMatching
     public class StringRequestMatchTypesDropdown : ComponentBase
     {
         /// <summary>
-        /// The order here is the order items appear in the dropdown, case-sensitive types first; a
+        /// The order here is the order items appear in the dropdown, positive types first; a
         /// match type left out of this array can never be picked, though a bound Value holding it
         /// still renders through ToStringFunc.
         /// </summary>
         private static readonly StringRequestMatchType[] _displayOrder = new StringRequestMatchType[]
         {
-            StringRequestMatchType.Exact,
+            StringRequestMatchType.Equals,
             StringRequestMatchType.Regex,
             StringRequestMatchType.StartsWith,
             StringRequestMatchType.EndsWith,
             StringRequestMatchType.Contains,
-            StringRequestMatchType.ExactCaseInsensitive,
-            StringRequestMatchType.RegexCaseInsensitive,
-            StringRequestMatchType.StartsWithCaseInsensitive,
-            StringRequestMatchType.EndsWithCaseInsensitive,
-            StringRequestMatchType.ContainsCaseInsensitive
+            StringRequestMatchType.NotEquals,
+            StringRequestMatchType.NotRegex,
+            StringRequestMatchType.NotStartsWith,
+            StringRequestMatchType.NotEndsWith,
+            StringRequestMatchType.NotContains
         };
 
         [Inject]

@@ -107,7 +107,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Admin.Security.RequestMatching.Co
             if (string.IsNullOrEmpty(Condition.Value))
                 return null;
 
-            if (Condition.MatchType == StringRequestMatchType.AbsolutePath || Condition.MatchType == StringRequestMatchType.ShortOrRelativePath)
+            if (Condition.MatchType == StringRequestMatchType.StartsWith || Condition.MatchType == StringRequestMatchType.NotStartsWith)
             {
                 if (!Condition.Value.StartsWith('/'))
                     return "Path must start with '/'.";
