@@ -13,6 +13,7 @@ using QuareRix.StalcraftClan.Clans.Auditing;
 using QuareRix.StalcraftClan.Clans.Policies;
 using QuareRix.StalcraftClan.DeadTime;
 using QuareRix.StalcraftClan.Emissions;
+using QuareRix.StalcraftClan.Emissions.Hubs;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.Security.Auditing;
 using QuareRix.StalcraftClan.Security.Policies;
@@ -93,7 +94,6 @@ RouteGroupBuilder admin = api.MapGroup("").AddEndpointFilter((ctx, next) =>
     return next(ctx);
 });
 
-// auth
 api.MapPost("auth/login", async (HttpContext c) =>
 {
     string code = (await Body<LoginRequest>(c)).ExboAccessCode?.Trim();
@@ -124,7 +124,6 @@ api.MapDelete("auth/logout", async (HttpContext c) =>
     return Results.Ok();
 });
 
-// clans
 api.MapGet("clans", (HttpContext c) => FindClans(c, e => Can(new CanViewClanPolicy(Caller(c)).EvaluateAsync(e))));
 api.MapGet("clans/current-user", (HttpContext c) =>
 {
@@ -137,7 +136,7 @@ api.MapGet("clans/{region}/{tag}", (HttpContext c, string region, string tag) =>
     StalcraftRegion r = Region(region);
     if (!ClanTagValidator.IsTagValid(tag))
         throw new ValidationException($"'{tag}' is not a valid clan tag.");
-    return ShowClan(c, store.Clans.Where(e => e.Clan.Region == r && e.Clan.Tag == tag.ToUpperInvariant()).OrderBy(e => e.Clan.IsDeleted).FirstOrDefault());
+    return ShowClan(c, store.Clans.Where(e => e.Clan.Region == r && e.Clan.Tag == tag.Trim().ToUpperInvariant()).OrderBy(e => e.Clan.IsDeleted).FirstOrDefault());
 });
 api.MapGet("clans/{region}/{id:guid}/members", (HttpContext c, string region, Guid id) =>
 {
@@ -191,9 +190,9 @@ admin.MapDelete("clans/{clanId:guid}/settings/bans/{banId:guid}", async (HttpCon
 {
     ClanEntry e = Clan(clanId);
     RemoveClanBanRequest request = await Body<RemoveClanBanRequest>(c, true);
-    if (e.Bans.RemoveAll(b => b.ID == banId) == 0)
-        throw new NotFoundException("Ban not found.");
+    ClanBanInfo ban = e.Bans.FirstOrDefault(b => b.ID == banId) ?? throw new NotFoundException("Ban not found.");
     e.ResourceVersion = NewVersion(e.ResourceVersion, request.ResourceVersion);
+    e.Bans.Remove(ban);
     return Json(ClanSettings(c, e));
 });
 admin.MapDelete("clans/popular/{id:guid}", (Guid id) =>
@@ -218,7 +217,6 @@ admin.MapPost("clans/imports", () => Json(ImportClans()));
 Settings(admin, "clans/settings/views", () => store.ClanViews, v => store.ClanViews = v,
     v => ValidateViews(v.Cooldown, v.PrefixLength));
 
-// characters
 api.MapGet("characters/{region}/{name}", (HttpContext c, string region, string name) =>
 {
     StalcraftRegion r = Region(region);
@@ -281,9 +279,9 @@ admin.MapDelete("characters/{characterId:guid}/settings/bans/{banId:guid}", asyn
 {
     CharacterEntry e = Character(characterId);
     RemoveCharacterBanRequest request = await Body<RemoveCharacterBanRequest>(c, true);
-    if (e.Bans.RemoveAll(b => b.ID == banId) == 0)
-        throw new NotFoundException("Ban not found.");
+    CharacterBanInfo ban = e.Bans.FirstOrDefault(b => b.ID == banId) ?? throw new NotFoundException("Ban not found.");
     e.Character.ResourceVersion = NewVersion(e.Character.ResourceVersion, request.ResourceVersion);
+    e.Bans.Remove(ban);
     return Json(CharacterSettings(e.Character));
 });
 api.MapGet("characters/popular", () =>
@@ -322,7 +320,6 @@ Settings(admin, "characters/settings/refresh", () => store.Refresh, v => store.R
         throw new ValidationException("Refresh rate must be positive when enabled, minimum age and tokens not negative, and batch size at least 1.");
 });
 
-// emissions and dead time
 api.MapGet("emissions", () => Json(Store.Regions.Select(LastEmission).Where(e => e != null).ToList()));
 api.MapGet("emissions/{region}", (string region) => Json(LastEmission(Region(region)) ?? throw new NotFoundException("No emission yet.")));
 api.MapGet("emissions/history", (HttpContext c) =>
@@ -355,13 +352,12 @@ api.MapPost("dev/emissions/{region}", async (string region) =>
     if (ongoing)
         store.Emissions.Remove(last);
     store.Emissions.Add(next);
-    await hub.Clients.All.SendAsync("ReceiveEmissionUpdate", new { emission = next });
+    await hub.Clients.All.SendAsync("ReceiveEmissionUpdate", new EmissionUpdateMessage(next));
     return Json(next);
 });
 Subscriptions<EmissionDiscordWebhookRegistrationModel, EmissionSubscriptionsSummary>("emissions");
 Subscriptions<DeadTimeDiscordWebhookRegistrationModel, DeadTimeSubscriptionsSummary>("dead-time");
 
-// users and administration
 admin.MapGet("users", (HttpContext c) =>
 {
     UserAccountSearchFilter f = Bind(c, new UserAccountSearchFilter());
@@ -428,7 +424,8 @@ admin.MapGet("audit/system-events", (HttpContext c) =>
         e => e.Timestamp, f.Sort == SortOrder.Descending, f));
 });
 
-app.MapHub<EmissionHub>("/emissions/updates-hub");
+api.MapFallback(() => Results.NotFound());
+app.MapHub<EmissionHub>(HubEndpoints.EmissionUpdates);
 app.MapFallbackToFile("index.html");
 app.Run();
 
@@ -639,6 +636,7 @@ void Subscriptions<TModel, TSummary>(string area) where TModel : DiscordWebhookN
         if (!model.Regions.Any() || !model.Regions.All(r => r.IsSupported()) || !model.NotificationMode.IsDefined()
             || model.PingRoleID is ulong role && !DiscordIDValidator.IsDiscordIDValid(role))
             throw new ValidationException("Regions, notification mode or ping role are not valid.");
+        store.Subscriptions[area].RemoveAll(s => s.DiscordAccessCode == model.DiscordAccessCode && s.Regions.Intersect(model.Regions).Any());
         store.Subscriptions[area].Add(model);
         return Results.Ok();
     });

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using MudBlazor;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Security;
@@ -22,6 +23,10 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         [Parameter]
         public string RequestedID { get; init; }
 
+        /// <summary>Awaited before the clan is requested, so a restored session sees what it may see.</summary>
+        [CascadingParameter]
+        private Task<AuthenticationState> AuthenticationState { get; set; }
+
         [Inject]
         private IClanProvider Provider { get; set; }
         [Inject]
@@ -37,6 +42,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         private IEnumerable<ClanMembershipInfo> _members;
         private bool _notFound;
         private bool _canAccessSettings;
+        private Guid? _loadedUserID;
         private List<BreadcrumbItem> _breadcrumbs;
 
         private string ClanLink => LinkBuilder.GetClanLink(_clan);
@@ -66,9 +72,12 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             _members = null;
             _canAccessSettings = false;
             _notFound = false;
+            _loadedUserID = null;
             BuildBreadcrumbs();
             try
             {
+                if (AuthenticationState is not null)
+                    await AuthenticationState;
                 if (!string.IsNullOrWhiteSpace(RequestedID))
                 {
                     if (Base64Guid.TryParse(RequestedID, out Base64Guid base64ID))
@@ -100,6 +109,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         private async Task LoadCurrentUserDataAsync()
         {
             IUser user = UserContext.CurrentUser;
+            _loadedUserID = user?.ID;
             bool isMember = user is not null && user.IsInClan(_clan.ID);
             _members = isMember
                 ? await Provider.GetClanMembersAsync(_clan.Region, _clan.ID)
@@ -134,7 +144,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         protected override void OnUserLoggedIn(IUser user)
             => InvokeAsync(async () =>
             {
-                if (_clan is not null)
+                if (_clan is not null && _loadedUserID != user?.ID)
                     await LoadCurrentUserDataAsync();
                 StateHasChanged();
             });
@@ -144,6 +154,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             {
                 _members = Enumerable.Empty<ClanMembershipInfo>();
                 _canAccessSettings = false;
+                _loadedUserID = null;
                 StateHasChanged();
             });
     }

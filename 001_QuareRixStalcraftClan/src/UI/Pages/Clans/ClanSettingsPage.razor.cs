@@ -1,5 +1,6 @@
 using System.Net;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using MudBlazor;
 using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Security;
@@ -24,6 +25,10 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         public string RequestedTag { get; init; }
         [Parameter]
         public string RequestedID { get; init; }
+
+        /// <summary>Awaited before the clan is requested, so a restored session is used for it.</summary>
+        [CascadingParameter]
+        private Task<AuthenticationState> AuthenticationState { get; set; }
 
         [Inject]
         private IClanProvider Provider { get; set; }
@@ -101,6 +106,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             _forbidden = false;
             try
             {
+                if (AuthenticationState is not null)
+                    await AuthenticationState;
                 if (!string.IsNullOrWhiteSpace(RequestedID))
                 {
                     if (Base64Guid.TryParse(RequestedID, out Base64Guid base64ID))
@@ -265,6 +272,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         protected override void OnUserLoggedIn(IUser user)
             => InvokeAsync(async () =>
             {
+                if (_settings is not null && !_forbidden)
+                    return;
                 await LoadAsync();
                 StateHasChanged();
             });
