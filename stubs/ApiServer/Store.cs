@@ -55,6 +55,9 @@ public sealed class Store
                 DateTime start = now.AddMinutes(-i * 197 - (int)region * 23);
                 s.Emissions.Add(new EmissionInfo(region, start, start + EmissionInfo.DefaultDuration));
             }
+        // Daily captures of the past week, each from the clans and members the store held then.
+        for (int day = 7; day > 0; day--)
+            s.TakeSnapshot(now.Date.AddDays(1 - day).AddMinutes(-5));
         s.TakeSnapshot(now);
         return s;
     }
@@ -75,7 +78,8 @@ public sealed class Store
         => this.Statistics.AddRange(
             from region in Regions
             from faction in new[] { StalcraftFaction.Duty, StalcraftFaction.Freedom, StalcraftFaction.Mercenaries, StalcraftFaction.Covenant }
-            let clans = this.Clans.Select(e => e.Clan).Where(c => !c.IsDeleted && c.Region == region && c.Faction == faction).ToList()
+            let clans = this.Clans.Where(e => !e.Clan.IsDeleted && e.Clan.Region == region && e.Clan.Faction == faction && e.Clan.CreatedTimestamp <= now)
+                .Select(e => (e.Clan.Level, MemberCount: e.Members.Count(m => m.JoinTime <= now))).ToList()
             select new RegionFactionClanStatisticsInfo(region, faction)
             {
                 ClanCount = clans.Count,

@@ -79,7 +79,7 @@ public class Program
         services.Configure<DeadTimeOptions>(configuration.GetSection("Stalcraft:DeadTime"));
     }
 
-    private static void ConfigureOptions(IServiceCollection services, WebAssemblyHostConfiguration configuration)
+    internal static void ConfigureOptions(IServiceCollection services, WebAssemblyHostConfiguration configuration)
     {
         ConfigureSharedOptions(services, configuration);
         services.Configure<GoogleAnalyticsOptions>(configuration.GetSection("Google").GetSection("Analytics"));
@@ -119,7 +119,7 @@ public class Program
         services.AddGuides();
     }
 
-    private static void ConfigureServices(IServiceCollection services, string environment)
+    internal static void ConfigureServices(IServiceCollection services, string environment)
     {
         // Must run first: the client registrations below replace or add to what the shared setup
         // registered.

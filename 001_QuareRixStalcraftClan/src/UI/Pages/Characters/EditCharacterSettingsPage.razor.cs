@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
@@ -21,6 +22,9 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
         public string RequestedRegion { get; init; }
         [Parameter]
         public string RequestedCharacterName { get; init; }
+        /// <summary>Awaited before the admin check, so a session restored at start is seen.</summary>
+        [CascadingParameter]
+        private Task<AuthenticationState> AuthenticationState { get; set; }
 
         [Inject]
         private ISnackbar Notifications { get; set; }
@@ -298,6 +302,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
             try
             {
                 ToggleLoading(true);
+                if (AuthenticationState is not null)
+                    await AuthenticationState;
                 // Only logged-in admins stay on this page; everyone else is sent back to the
                 // profile and the history entry is replaced, so Back does not land here again.
                 if (!UserContext.IsLoggedIn() || !UserContext.IsAdmin())

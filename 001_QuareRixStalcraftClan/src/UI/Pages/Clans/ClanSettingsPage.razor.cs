@@ -61,6 +61,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         private bool _notFound;
         private bool _forbidden;
         private bool _saving;
+        private bool _loadingClan;
         private List<BreadcrumbItem> _breadcrumbs;
 
         private ClanEditRequest _edit;
@@ -104,6 +105,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             _settings = null;
             _notFound = false;
             _forbidden = false;
+            _loadingClan = true;
             try
             {
                 if (AuthenticationState is not null)
@@ -137,6 +139,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
             catch (ValidationException) { }
             catch (AccessForbiddenException) { _forbidden = true; }
             catch (HttpRequestException ex) when (ex.StatusCode is HttpStatusCode.Unauthorized or HttpStatusCode.Forbidden) { _forbidden = true; }
+            finally { _loadingClan = false; }
 
             _notFound = !_forbidden && (_clan is null || _settings is null);
             if (_forbidden)
@@ -272,7 +275,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Clans
         protected override void OnUserLoggedIn(IUser user)
             => InvokeAsync(async () =>
             {
-                if (_settings is not null && !_forbidden)
+                if (_loadingClan || (_settings is not null && !_forbidden))
                     return;
                 await LoadAsync();
                 StateHasChanged();
