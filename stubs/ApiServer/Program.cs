@@ -192,7 +192,8 @@ admin.MapDelete("clans/{clanId:guid}/settings/bans/{banId:guid}", async (HttpCon
     RemoveClanBanRequest request = await Body<RemoveClanBanRequest>(c, true);
     ClanBanInfo ban = e.Bans.FirstOrDefault(b => b.ID == banId) ?? throw new NotFoundException("Ban not found.");
     e.ResourceVersion = NewVersion(e.ResourceVersion, request.ResourceVersion);
-    e.Bans.Remove(ban);
+    // Lifting expires the ban at once; it stays in the ban history.
+    Store.Set(ban, (nameof(ClanBanInfo.ExpirationTime), (DateTime?)DateTime.UtcNow));
     return Json(ClanSettings(c, e));
 });
 admin.MapDelete("clans/popular/{id:guid}", (Guid id) =>
@@ -250,7 +251,7 @@ admin.MapGet("characters", (HttpContext c) =>
     IEnumerable<StoredCharacterInfo> found = store.Characters.Select(e => e.Character)
         .Where(x => (f.Name == null || x.Name.Contains(f.Name, StringComparison.OrdinalIgnoreCase)) && Overlaps(f.IsFilteringRegions, x.Region, f.Regions)
             && (x.PastNames?.Count() ?? 0) >= f.MinNameChanges && (x.FactionHistory?.Count() ?? 1) - 1 >= f.MinFactionChanges
-            && (x.ClanHistory?.Count() ?? 0) >= f.MinClanChanges);
+            && (x.ClanHistory?.Count() ?? 1) - 1 >= f.MinClanChanges);
     Func<StoredCharacterInfo, object> key = f.Sort switch
     {
         CharacterSort.ViewsAsc or CharacterSort.ViewsDesc => x => x.TotalViews,
@@ -281,7 +282,7 @@ admin.MapDelete("characters/{characterId:guid}/settings/bans/{banId:guid}", asyn
     RemoveCharacterBanRequest request = await Body<RemoveCharacterBanRequest>(c, true);
     CharacterBanInfo ban = e.Bans.FirstOrDefault(b => b.ID == banId) ?? throw new NotFoundException("Ban not found.");
     e.Character.ResourceVersion = NewVersion(e.Character.ResourceVersion, request.ResourceVersion);
-    e.Bans.Remove(ban);
+    Store.Set(ban, (nameof(CharacterBanInfo.ExpirationTime), (DateTime?)DateTime.UtcNow));
     return Json(CharacterSettings(e.Character));
 });
 api.MapGet("characters/popular", () =>

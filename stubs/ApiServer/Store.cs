@@ -39,8 +39,13 @@ public sealed class Store
         Store s = JsonConvert.DeserializeObject<Store>(File.ReadAllText(path), Json);
         DateTime now = DateTime.UtcNow;
         foreach (ClanEntry e in s.Clans)
-            Set(e.Clan, (nameof(ClanInfo.MemberCount), e.Members.Count),
-                (nameof(ClanInfo.LeaderName), e.Members.FirstOrDefault(m => m.Rank == StalcraftClanRank.Leader)?.CharacterName));
+        {
+            string leader = e.Members.FirstOrDefault(m => m.Rank == StalcraftClanRank.Leader)?.CharacterName;
+            // The client lists the history newest first and takes its first entry as the current leader.
+            Set(e.Clan, (nameof(ClanInfo.MemberCount), e.Members.Count), (nameof(ClanInfo.LeaderName), leader),
+                (nameof(ClanInfo.LeadersHistory), e.Clan.LeadersHistory?.OrderByDescending(h => h.LastTimestamp)
+                    .Prepend(new ClanLeadersHistoricalDataInfo(now, leader)).ToList()));
+        }
         foreach (CharacterEntry e in s.Characters)
             Set(e.Character, (nameof(StoredCharacterInfo.Bans), e.Bans));
         foreach (UserAccountInfo u in s.Users)
@@ -95,7 +100,7 @@ public sealed class Store
     public ClansSummary ClansSummary()
         => new ClansSummary(this.Clans.Count(e => !e.Clan.IsDeleted), this.Clans.Count(e => e.Clan.IsDeleted),
             this.Clans.Count(e => e.Clan.ModifiedTimestamp != null),
-            Regions.Select(r => new CountPerRegion(r, this.Clans.Count(e => e.Clan.Region == r))),
+            Regions.Select(r => new CountPerRegion(r, this.Clans.Count(e => !e.Clan.IsDeleted && e.Clan.Region == r))),
             this.Clans.Count(e => !e.Clan.IsDeleted && e.Clan.LeadersHistory?.Any() == true));
 
     public ClansStatisticsSummary StatisticsSummary()

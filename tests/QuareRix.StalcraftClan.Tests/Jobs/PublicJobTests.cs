@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Common;
+using QuareRix.StalcraftClan.UI.Components.Menu;
 using QuareRix.StalcraftClan.UI.Pages;
 using QuareRix.StalcraftClan.UI.Pages.Characters;
 using QuareRix.StalcraftClan.UI.Pages.Clans;
@@ -142,5 +143,17 @@ public class PublicJobTests : JobTestBase
     {
         var cut = this.RenderPage<CharacterProfilePage>("/characters/eu/Varkov", p => p.Add(x => x.RequestedRegion, "eu").Add(x => x.RequestedCharacterName, "Varkov"));
         WaitForText(cut, "Varkov", "Iron Wardens");
+    }
+
+    [Fact]
+    public async Task MainMenu_HasTheAdminEntryOnlyForAnAdmin()
+    {
+        var menu = this.RenderPage<MainAppMenu>("/", p => p.Add(x => x.Open, true));
+        await this.SignInAsync("player");
+        WaitForText(menu, "My Characters");
+        Assert.Empty(menu.FindAll("a[href$='/admin']"));
+
+        await this.SignInAsync("admin");
+        menu.WaitForAssertion(() => Assert.Equal("Admin", menu.Find("a[href$='/admin']").TextContent.Trim()));
     }
 }

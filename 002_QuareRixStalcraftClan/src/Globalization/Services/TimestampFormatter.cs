@@ -21,7 +21,9 @@ namespace QuareRix.StalcraftClan.Globalization.Services
         {
             options ??= TimestampFormattingOptions.Default;
             culture ??= CultureInfo.CurrentCulture;
-            timestampUtc = DateTime.SpecifyKind(timestampUtc, DateTimeKind.Utc);
+            // A local value is already adjusted; Utc and Unspecified values are taken as UTC.
+            if (timestampUtc.Kind != DateTimeKind.Local)
+                timestampUtc = DateTime.SpecifyKind(timestampUtc, DateTimeKind.Utc);
 
             switch (format)
             {
@@ -58,7 +60,7 @@ namespace QuareRix.StalcraftClan.Globalization.Services
 
         private string FormatRelative(DateTime timestampUtc, TimePeriodFormat periodFormat, TimeSpan precisionLimit, TimestampFormattingOptions options)
         {
-            TimeSpan difference = timestampUtc - DateTime.UtcNow;
+            TimeSpan difference = timestampUtc.ToUniversalTime() - DateTime.UtcNow;
             bool inFuture = difference > TimeSpan.Zero;
             TimeSpan period = difference.Duration();
             // Below the precision limit the period would read as zero units.

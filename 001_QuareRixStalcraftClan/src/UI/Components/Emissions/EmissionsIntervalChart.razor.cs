@@ -180,7 +180,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             {
                 EmissionInfo emission = emissions[i];
                 EmissionInfo nextEmission = emissions[i + 1];
-                // Each gap is stored on the earlier emission of the pair; the result is reversed,
+                // Emissions come newest first, so each gap is stored on the later emission of the pair; the result is reversed,
                 // so the order is the opposite of the input order.
                 TimeSpan timeBetween = emission.TimeBetween(nextEmission);
 

@@ -4,13 +4,15 @@ using Microsoft.AspNetCore.Components.Routing;
 using MudBlazor;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Auth;
+using QuareRix.StalcraftClan.UI.Security.Components;
 using QuareRix.StalcraftClan.UI.Utilities;
 
 namespace QuareRix.StalcraftClan.UI.Components.Menu
 {
     /// <summary>
     /// Main side menu: links to the public pages, and for a signed-in user the lists of their
-    /// characters and clans, whose expanded state is kept by <see cref="IUserMenuStateProvider"/>.
+    /// characters and clans, whose expanded state is kept by <see cref="IUserMenuStateProvider"/>,
+    /// and for an admin the way into the admin area.
     /// </summary>
     public class MainAppMenu : ComponentBase, IDisposable
     {
@@ -105,6 +107,10 @@ namespace QuareRix.StalcraftClan.UI.Components.Menu
                             group.CloseComponent();
                         }
                     }));
+                    menu.CloseComponent();
+
+                    menu.OpenComponent<AdminOnly>(34);
+                    menu.AddAttribute(35, "ChildContent", (RenderFragment)(admin => RenderLink(admin, 36, "/admin", NavLinkMatch.Prefix, Icons.Material.Filled.AdminPanelSettings, "Admin")));
                     menu.CloseComponent();
                 }));
                 drawer.CloseComponent();

@@ -43,7 +43,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Emissions
             .ToArray();
         private IReadOnlyDictionary<StalcraftRegion, IEnumerable<EmissionInfo>> EmissionsPerRegion => EmissionsInPeriod?
             .GroupBy(emission => emission.Region)
-            .ToDictionary(group => group.Key, group => (IEnumerable<EmissionInfo>)group.OrderBy(emission => emission.StartTimestamp).ToArray());
+            .ToDictionary(group => group.Key, group => (IEnumerable<EmissionInfo>)group.OrderByDescending(emission => emission.StartTimestamp).ToArray());
 
         protected override async Task OnInitializedAsync()
         {

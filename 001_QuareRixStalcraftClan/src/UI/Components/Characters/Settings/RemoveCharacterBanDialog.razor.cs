@@ -93,7 +93,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters.Settings
                     titleText.CloseComponent();
                     // Leading and trailing spaces keep the gap after the icon. The icon's "mb-n1"
                     // class pulls it down to line up with the heading text.
-                    titleText.AddMarkupContent(8, " Remove clan restriction? ");
+                    titleText.AddMarkupContent(8, " Remove character restriction? ");
                 }));
                 title.CloseComponent();
             }));

@@ -221,12 +221,11 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                 IEnumerable<StalcraftApiCharacterStatDefinition> apiStatDefinitions = await this.Provider.GetApiCharacterStatDefinitionsAsync();
 
                 ToggleLoading(true, $"Finding updated stat definitions...");
-                // This sequence is deferred, so every enumeration re-runs the lookup and builds
-                // fresh CharacterStatDefinition instances.
-                this._updatedStatDefinitions = GetUpdatedStatDefinitions(existingStatDefinitions, apiStatDefinitions);
-                // Removes the updated ones from the stored list by the type's equality, so the
-                // existing panel and the JSON union don't list them twice.
-                this._existingStatDefinitions = existingStatDefinitions.Except(this._updatedStatDefinitions);
+                // Materialised once, so edits made in the panel are kept for the generated JSON.
+                this._updatedStatDefinitions = GetUpdatedStatDefinitions(existingStatDefinitions, apiStatDefinitions).ToArray();
+                // Removes the updated ones from the stored list by ID, so the existing panel and
+                // the JSON union don't list them twice.
+                this._existingStatDefinitions = existingStatDefinitions.ExceptBy(this._updatedStatDefinitions.Select(stat => stat.ID), stat => stat.ID).ToArray();
 
                 ToggleLoading(true, $"Finding new stat definitions...");
                 this._newStatDefinitions = GetNewStatDefinitions(existingStatDefinitions, apiStatDefinitions);
