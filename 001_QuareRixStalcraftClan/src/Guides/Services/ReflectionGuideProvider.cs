@@ -42,8 +42,8 @@ namespace QuareRix.StalcraftClan.Guides.Services
             if (!string.IsNullOrWhiteSpace(filter.Text))
                 guides = guides.Where(guide => GuideContains(guide, filter.Text));
 
-            // The count passed is that of all cached guides, taken before the text filter.
-            PaginatedResults<GuideInfo> results = new PaginatedResults<GuideInfo>(guides.Skip(filter.Skip).Take(filter.Limit), GetGuidesInternal().Count);
+            // The count passed is that of the guides matching the text filter, taken before paging.
+            PaginatedResults<GuideInfo> results = new PaginatedResults<GuideInfo>(guides.Skip(filter.Skip).Take(filter.Limit), guides.Count());
             return Task.FromResult(results);
         }
 
