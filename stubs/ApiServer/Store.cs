@@ -100,7 +100,7 @@ public sealed class Store
     public ClansSummary ClansSummary()
         => new ClansSummary(this.Clans.Count(e => !e.Clan.IsDeleted), this.Clans.Count(e => e.Clan.IsDeleted),
             this.Clans.Count(e => e.Clan.ModifiedTimestamp != null),
-            Regions.Select(r => new CountPerRegion(r, this.Clans.Count(e => !e.Clan.IsDeleted && e.Clan.Region == r))),
+            Regions.Select(r => new CountPerRegion(r, this.Clans.Count(e => e.Clan.Region == r))),
             this.Clans.Count(e => !e.Clan.IsDeleted && e.Clan.LeadersHistory?.Any() == true));
 
     public ClansStatisticsSummary StatisticsSummary()

@@ -26,7 +26,7 @@ public class AdminJobTests : JobTestBase, IAsyncLifetime
     public void Dashboard_ShowsSummariesAndAClanImportThatTheEventLogRecords()
     {
         var dashboard = this.RenderPage<AdminIndexPage>("/admin");
-        WaitForText(dashboard, "Active: 9 (90%)", "Deleted: 1 (10%)", "EU 4 (44.44%)", "No last import recorded.");
+        WaitForText(dashboard, "Active: 9 (90%)", "Deleted: 1 (10%)", "EU 5 (50%)", "No last import recorded.");
         Click(dashboard, "Import Now");
         dashboard.WaitForAssertion(() => Assert.DoesNotContain("No last import recorded.", Text(dashboard)));
 

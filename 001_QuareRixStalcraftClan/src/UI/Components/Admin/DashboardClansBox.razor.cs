@@ -291,12 +291,11 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddAttribute(127, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddContent(128, "(");
-                                // Region rows divide by ActiveCount, not TotalCount, so they are
-                                // on a different base from the rows above. For example, 15 against
-                                // 30 active is shown as "50%". Because the base is not the value
-                                // being split, the four regional percentages need not add up to
-                                // 100%.
-                                __builder7.AddContent(129, GetPercentageOfActive(Summary.TotalCountPerRegion[StalcraftRegion.EU]).ToString("##0.##%"));
+                                // Region rows divide by TotalCount, the same base as the rows
+                                // above. For example, 15 of 40 is shown as "37.5%". The four
+                                // regional percentages add up to 100% only when every clan falls
+                                // in one of these regions.
+                                __builder7.AddContent(129, GetPercentageOfTotal(Summary.TotalCountPerRegion[StalcraftRegion.EU]).ToString("##0.##%"));
                                 __builder7.AddContent(130, ")");
                             }
                             ));
@@ -321,7 +320,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddAttribute(142, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddContent(143, "(");
-                                __builder7.AddContent(144, GetPercentageOfActive(Summary.TotalCountPerRegion[StalcraftRegion.NA]).ToString("##0.##%"));
+                                __builder7.AddContent(144, GetPercentageOfTotal(Summary.TotalCountPerRegion[StalcraftRegion.NA]).ToString("##0.##%"));
                                 __builder7.AddContent(145, ")");
                             }
                             ));
@@ -343,7 +342,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddAttribute(157, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddContent(158, "(");
-                                __builder7.AddContent(159, GetPercentageOfActive(Summary.TotalCountPerRegion[StalcraftRegion.SEA]).ToString("##0.##%"));
+                                __builder7.AddContent(159, GetPercentageOfTotal(Summary.TotalCountPerRegion[StalcraftRegion.SEA]).ToString("##0.##%"));
                                 __builder7.AddContent(160, ")");
                             }
                             ));
@@ -365,7 +364,7 @@ public class DashboardClansBox : ComponentBase
                             __builder6.AddAttribute(172, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder7) =>
                             {
                                 __builder7.AddContent(173, "(");
-                                __builder7.AddContent(174, GetPercentageOfActive(Summary.TotalCountPerRegion[StalcraftRegion.RU]).ToString("##0.##%"));
+                                __builder7.AddContent(174, GetPercentageOfTotal(Summary.TotalCountPerRegion[StalcraftRegion.RU]).ToString("##0.##%"));
                                 __builder7.AddContent(175, ")");
                             }
                             ));
