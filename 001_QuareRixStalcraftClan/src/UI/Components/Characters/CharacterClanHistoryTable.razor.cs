@@ -169,6 +169,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
             if (_characterID != CharacterID)
             {
                 _characterID = CharacterID;
+                _records = null;
                 loadData = _characterID != null;
                 _dirty = true;
             }
