@@ -35,6 +35,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
         private IEnumerable<CharacterFactionHistoryRecordInfo> _records;
 
         private bool _dirty = false;
+        private bool _loading = false;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -175,11 +176,17 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 _records = _character.FactionHistory.OrderByDescending(e => e.Timestamp).ToArray();
                 _dirty = true;
             }
+
+            if (_loading != Loading)
+            {
+                _loading = Loading;
+                _dirty = true;
+            }
         }
 
         /// <summary>
-        /// The flag is read and then cleared, so only a character change triggers a render after
-        /// the first one. Parameter updates that change only Loading do not set _dirty.
+        /// The flag is read and then cleared, so only a character or Loading change triggers a
+        /// render after the first one.
         /// </summary>
         protected override bool ShouldRender()
         {
