@@ -120,6 +120,7 @@ public class ClanActivitiesDropdown : ComponentBase
 		// Rebuilds the selection from the flags every time the parent sends parameters, so a value
 		// set from outside replaces any local picks.
 		_selectedValues = Value.GetSetFlagsValues();
+		this.ValidateInternal();
 		base.OnParametersSet();
 	}
 
