@@ -72,7 +72,7 @@ public class ClanActivitiesDropdown : ComponentBase
 	[Inject] private IRenderLocation RenderLocation { get; set; }
 	[Inject] private ICdnUrlResolver CdnUrlResolver { get; set; }
 	[Inject] private ITypedAuthorizationService AuthService { get; set; }
-	private bool HasError => !string.IsNullOrEmpty(_internalErrorText);
+	private bool HasError => Error || !string.IsNullOrEmpty(_internalErrorText);
 
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
 	{

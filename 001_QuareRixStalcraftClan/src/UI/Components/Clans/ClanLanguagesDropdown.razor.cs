@@ -31,7 +31,7 @@ public class ClanLanguagesDropdown : ComponentBase
     [Parameter] public bool Error { get; init; }
 
     [Parameter] public string ErrorText { get; init; }
-    private bool HasError => !string.IsNullOrEmpty(_internalErrorText);
+    private bool HasError => Error || !string.IsNullOrEmpty(_internalErrorText);
 
     [Parameter] public bool ShowEditHelperText { get; init; }
 
@@ -110,6 +110,7 @@ public class ClanLanguagesDropdown : ComponentBase
         // Rebuilt from Value on every parameter pass, so a parent-supplied Value always replaces
         // whatever was picked locally.
         _selectedValues = Value.GetSetFlagsValues();
+        ValidateInternal();
         base.OnParametersSet();
     }
 
@@ -122,8 +123,8 @@ public class ClanLanguagesDropdown : ComponentBase
         // Value is set locally before the callback so this component renders with the new
         // selection even if the parent does not write it back.
         Value = combined;
-        // Validation runs only here, after a user change, so an error never appears for a value
-        // set by the parent alone.
+        // Validates after the new selection is stored, so the count check sees the values just
+        // picked.
         ValidateInternal();
         return ValueChanged.InvokeAsync(Value);
     }
