@@ -110,9 +110,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
         private bool IsLoading => Loading || _options is null || !_chartReady;
 
         /// <summary>
-        /// Options are rebuilt only when the split flags or the set of series keys change. Changes
-        /// in values alone under the same keys reuse the old options, so the fitted Y range is not
-        /// recomputed.
+        /// Options are rebuilt when the split flags change or a different SeriesData instance is
+        /// passed, so the fitted Y range is recomputed for new values under the same keys.
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
@@ -124,9 +123,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
 
             if (_lastSplitRegions == SplitRegions && _lastSplitFactions == SplitFactions)
             {
-                // When SeriesData is null but _lastSeriesData is not, SeriesData! is dereferenced;
-                // callers are expected to always pass a dictionary.
-                if ((_lastSeriesData is null && SeriesData is null) || SeriesData!.Keys.Same(_lastSeriesData?.Keys))
+                // Options are reused only for the same SeriesData instance; a new dictionary may
+                // hold values outside the fitted Y range even with the same keys.
+                if (ReferenceEquals(SeriesData, _lastSeriesData))
                     return;
             }
             _lastSplitRegions = SplitRegions;
