@@ -41,8 +41,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
         [Parameter]
         public bool Loading { get; init; }
         /// <summary>
-        /// _lastEmissions is only set in OnParametersSetAsync after the chart reference exists, so
-        /// the spinner stays until both a data change has been applied and the chart has rendered.
+        /// _lastEmissions is set when the chart first renders with data, or in OnParametersSetAsync
+        /// after the chart reference exists, so the spinner stays until the chart has rendered.
         /// </summary>
         private bool IsLoading => Loading || _lastEmissions == null || !_chartReady;
 
@@ -120,8 +120,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
         protected override async Task OnParametersSetAsync()
         {
             // Nothing happens until the chart reference exists. The first client parameter pass
-            // therefore leaves _lastEmissions null, and a later pass, once the chart has rendered,
-            // is what clears the loading state.
+            // therefore leaves _lastEmissions null; the chart's first render records them.
             if (_chart != null && RenderLocation.IsClient && !Emissions.Same(_lastEmissions))
             {
                 _lastEmissions = Emissions;
@@ -133,6 +132,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
         private void OnChartReady()
         {
             _chartReady = true;
+            // The first render already shows the current Emissions, so record them as pushed.
+            _lastEmissions ??= Emissions;
         }
     }
 }

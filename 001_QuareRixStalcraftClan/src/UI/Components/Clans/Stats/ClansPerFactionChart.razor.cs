@@ -20,7 +20,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
         private ApexChartOptions<RegionFactionClanStatisticsInfo> _options = null!;
         /// <summary>
         /// Null means the chart has not received data yet. This keeps IsLoading true until the
-        /// first parameter set after the chart exists.
+        /// chart has first rendered with data or a parameter set has pushed data into it.
         /// </summary>
         private IEnumerable<RegionFactionClanStatisticsInfo>? _lastStats = null!;
         private bool _chartReady = false;
@@ -132,6 +132,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
         private void OnChartReady()
         {
             _chartReady = true;
+            // The first render already shows the current Stats, so record them as pushed.
+            _lastStats ??= Stats;
         }
     }
 }
