@@ -157,7 +157,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
             if (RenderLocation.IsServer)
                 return;
 
-            _seriesData = BuildSeriesData();
+            _seriesData = Stats is null ? null : BuildSeriesData();
             _overrideChartColor = FactionColors.GetHtmlColorCodeForFaction(ClanFaction);
         }
 
