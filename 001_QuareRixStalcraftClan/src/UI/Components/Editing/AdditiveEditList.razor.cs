@@ -81,8 +81,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Editing
                 __builder.AddComponentParameter(12, "ButtonDisabled", ReadOnly);
                 __builder.AddComponentParameter(13, "OnButtonClick", EventCallback.Factory.Create<MouseEventArgs>(this, _ => OnRemoveItemClickedAsync(item)));
                 // Keying by the item lets the renderer match rows to values; with AllowDuplicates,
-                // equal items give equal keys.
-                __builder.SetKey(item);
+                // equal items would give equal keys, so no key is set then.
+                if (!AllowDuplicates)
+                    __builder.SetKey(item);
                 __builder.CloseComponent();
             }
 
