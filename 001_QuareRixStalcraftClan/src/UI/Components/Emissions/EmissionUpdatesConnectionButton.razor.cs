@@ -88,9 +88,17 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
             // any other state.
             if (ConnectionState == HubConnectionState.Disconnected)
             {
-                await _connection.StartAsync();
-                // This is reached only if StartAsync succeeded. A start failure propagates to the
-                // caller and is not logged here.
+                try
+                {
+                    await _connection.StartAsync();
+                }
+                catch (Exception ex)
+                {
+                    Log.LogError(ex, "Failed to connect to emission updates hub");
+                    return;
+                }
+                // This is reached only if StartAsync succeeded. A start failure is logged above
+                // and leaves the connection Disconnected.
                 OnConnected(_connection.ConnectionId);
             }
         }
