@@ -157,7 +157,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
                 .AddYAxis(builder =>
                 {
                     builder.WithMinValue(decimal.Zero)
-                        .WithMaxValue((decimal)_lastSeriesData.Max(e => e.Value.Max(s => s.TimeSincePreviousEmission)).TotalSeconds);
+                        .WithMaxValue((decimal)_lastSeriesData.Values.SelectMany(v => v).Select(s => s.TimeSincePreviousEmission).DefaultIfEmpty(TimeSpan.Zero).Max().TotalSeconds);
                 });
             _options = builder.Build();
             // _chart is only set once the chart has rendered; the first pass picks up _options
@@ -173,9 +173,8 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
         private TimeBetweenEmissions[] GetTimesBetweenEmissions(StalcraftRegion region)
         {
             EmissionInfo[] emissions = Emissions[region].ToArray();
-            // n emissions give n - 1 gaps; a region with no emissions makes this length -1 and
-            // throws.
-            TimeBetweenEmissions[] results = new TimeBetweenEmissions[emissions.Length - 1];
+            // n emissions give n - 1 gaps; a region with no emissions gives no gaps.
+            TimeBetweenEmissions[] results = new TimeBetweenEmissions[Math.Max(0, emissions.Length - 1)];
             for (int i = 0; i < results.Length; i++)
             {
                 EmissionInfo emission = emissions[i];

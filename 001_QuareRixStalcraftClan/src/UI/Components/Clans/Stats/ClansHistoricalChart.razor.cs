@@ -151,10 +151,9 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Stats
                 }
                 if (!Max.HasValue)
                 {
-                    // Min and Max over an empty series throw, so every series needs at least one
-                    // item when Max is unset.
-                    decimal max = SeriesData.Max(e => e.Value.Max(s => ValueSelector(s)));
-                    decimal min = SeriesData.Min(e => e.Value.Min(s => ValueSelector(s)));
+                    // No values at all give an axis of 0..0.
+                    decimal max = SeriesData.Values.SelectMany(v => v).Select(ValueSelector).DefaultIfEmpty(0).Max();
+                    decimal min = SeriesData.Values.SelectMany(v => v).Select(ValueSelector).DefaultIfEmpty(0).Min();
                     // Bounds are rounded outward to whole numbers. For example, values 12.3..47.8
                     // give an axis of 12..48.
                     optionsBuilder.AddYAxis(builder => builder
