@@ -60,7 +60,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions
         {
             // The spinner stays until the chart reports that it has rendered. Meanwhile the chart
             // below is rendered hidden so it can initialise.
-            if (!_chartReady || _lastSeriesData == null)
+            if ((!_chartReady || _lastSeriesData == null) && !(IsSingleDay && _lastSeriesData == null))
             {
                 builder.OpenComponent<MudBlazor.MudProgressCircular>(0);
                 builder.AddComponentParameter(1, "Indeterminate", true);
