@@ -349,9 +349,9 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
 
         private void BuildRefreshAllTime(RenderTreeBuilder builder)
         {
-            // The cycle time is only meaningful while refreshing is enabled. Otherwise the text
-            // "disabled" is shown instead.
-            if (_editSettings.IsEnabled)
+            // The cycle time is only meaningful while refreshing is enabled with a positive batch
+            // size and refresh rate. Otherwise the text "disabled" is shown instead.
+            if (_editSettings.IsEnabled && _editSettings.BatchSize > 0 && _editSettings.RefreshRate > TimeSpan.Zero)
             {
                 builder.OpenComponent<MudText>(0);
                 builder.AddComponentParameter(1, "Typo", Typo.body1);
@@ -375,7 +375,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
                         {
                             warning.AddContent(0, "Limited by refresh ");
                             // When both limits apply, the cooldown is reported, matching the
-                            // precedence in GetDisplayRefreshTime after the rate check.
+                            // precedence in GetDisplayRefreshTime.
                             warning.AddContent(1, IsLimitedByRefreshCooldown ? "cooldown" : "rate");
                             warning.AddContent(2, ". ");
                             warning.OpenComponent<MudLink>(3);
@@ -525,19 +525,19 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
         #endregion
 
         /// <summary>
-        /// The order sets which limit wins. The raw figure overrides everything. Hitting the rate
-        /// limit means one iteration covers everyone. Hitting the cooldown means the cycle lasts as
-        /// long as the cooldown. In those last two cases, the time is rounded up to whole
-        /// iterations.
+        /// The order sets which limit wins. The raw figure overrides everything. Hitting the
+        /// cooldown means the cycle lasts as long as the cooldown, rounded up to whole iterations.
+        /// Otherwise hitting the rate limit means one iteration covers everyone. A cycle that no
+        /// limit governs is also rounded up to whole iterations.
         /// </summary>
         private TimeSpan GetDisplayRefreshTime()
         {
             if (_showRawTime)
                 return FullRefreshTime;
-            if (IsLimitedByRefreshRate)
-                return _editSettings.RefreshRate;
             if (IsLimitedByRefreshCooldown)
                 return RoundToRefreshRate(_editSettings.MinTimeSinceLastRefresh);
+            if (IsLimitedByRefreshRate)
+                return _editSettings.RefreshRate;
             return RoundToRefreshRate(FullRefreshTime);
         }
 
