@@ -162,7 +162,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             if (regions == _searchFilter.Regions)
                 return;
             _searchFilter.Regions = regions;
-            PerformSearch(CurrentPage);
+            PerformSearch(1);
         }
 
         private void OnSortChanged(SortOrder sort)
@@ -183,7 +183,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             if (!IsDateRangeValid())
                 return;
             _searchFilter.After = OffsetTimezone(_searchFromDate, addDay: false);
-            PerformSearch(CurrentPage);
+            PerformSearch(1);
         }
 
         private void OnDateBeforeChanged(DateTime? date)
@@ -194,7 +194,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             if (!IsDateRangeValid())
                 return;
             _searchFilter.Before = OffsetTimezone(_searchToDate, addDay: true);
-            PerformSearch(CurrentPage);
+            PerformSearch(1);
         }
 
         /// <summary>

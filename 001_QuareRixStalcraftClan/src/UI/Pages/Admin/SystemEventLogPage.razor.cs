@@ -283,7 +283,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             if (type == _searchFilter.Type)
                 return;
             _searchFilter.Type = type;
-            PerformSearch(CurrentPage);
+            PerformSearch(1);
         }
 
         private void OnSortChanged(SortOrder sort)

@@ -170,11 +170,11 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
         }
 
         /// <summary>
-        /// The search button keeps the current page, unlike Enter.
+        /// The search button starts a new search from page 1, like Enter.
         /// </summary>
         private void OnNameOrIdButtonClick()
         {
-            PerformSearch(CurrentPage);
+            PerformSearch(1);
         }
 
         /// <summary>

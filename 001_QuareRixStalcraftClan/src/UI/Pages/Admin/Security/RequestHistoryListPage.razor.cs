@@ -204,7 +204,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 
 		private void OnAddressButtonClick()
 		{
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnAddressEnterPress(Web::KeyboardEventArgs e)
@@ -212,7 +212,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 			if (!e.IsEnter())
 				return;
 
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private string? AddressValidation(string? value)
@@ -227,7 +227,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 
 		private void OnPathButtonClick()
 		{
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnPathEnterPress(Web::KeyboardEventArgs e)
@@ -235,7 +235,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 			if (!e.IsEnter())
 				return;
 
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnMethodsChanged(IEnumerable<string> methods)
@@ -246,12 +246,12 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				return;
 
 			_searchFilter.HttpMethods = methods.ToArray();
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnUserAgentButtonClick()
 		{
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnUserAgentEnterPress(Web::KeyboardEventArgs e)
@@ -259,7 +259,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 			if (!e.IsEnter())
 				return;
 
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnBotChanged(bool? value)
@@ -268,8 +268,6 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				return;
 
 			_searchFilter.Bot = value;
-			// Changing the bot filter resets to the first page, unlike the other filters which
-			// keep the current page.
 			PerformSearch(1);
 		}
 
@@ -294,7 +292,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				return;
 
 			_searchFilter.After = OffsetTimezone(_searchFromDate, addDay: false);
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private void OnDateBeforeChanged(DateTime? date)
@@ -307,7 +305,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				return;
 
 			_searchFilter.Before = OffsetTimezone(_searchToDate, addDay: true);
-			PerformSearch(CurrentPage);
+			PerformSearch(1);
 		}
 
 		private bool IsDateRangeValid()
