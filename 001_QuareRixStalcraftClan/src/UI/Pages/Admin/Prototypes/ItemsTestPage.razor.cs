@@ -231,13 +231,16 @@ public class ItemsTestPage : PageBase
             // Each step is marshalled onto the renderer's context because the continuation after
             // the await may not run there.
             await InvokeAsync(() => _items = items);
+        }
+        catch (Exception ex) when (ExceptionLogging.LogError(ex, Log, "Exception when downloading items"))
+        {
+        }
+        finally
+        {
             await InvokeAsync(() => ToggleLoading(false));
             // A render is triggered by hand because no event callback rendered this component
             // after the task finished.
             await InvokeAsync(StateHasChanged);
-        }
-        catch (Exception ex) when (ExceptionLogging.LogError(ex, Log, "Exception when downloading items"))
-        {
         }
     }
 
