@@ -324,11 +324,11 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 				_searchFilter.Sort = SortOrder.Descending;
 
 			_searchFilter.Address = QueryAddress;
-			_searchFilter.Path = QueryPath != null ? System.Web.HttpUtility.UrlDecode(QueryPath) : null;
+			_searchFilter.Path = QueryPath;
 			// Without a methods parameter every allowed method is selected; an empty list after
 			// splitting yields an empty array, not the default.
 			_searchFilter.HttpMethods = (QueryMethods?.Split(',', System.StringSplitOptions.RemoveEmptyEntries)) ?? RequestHistorySearchFilter.AllowedHttpMethods;
-			_searchFilter.UserAgent = QueryUserAgent != null ? System.Web.HttpUtility.UrlDecode(QueryUserAgent) : null;
+			_searchFilter.UserAgent = QueryUserAgent;
 			_searchFilter.After = QueryAfter != null ? new UnixTimestamp(QueryAfter.Value) : null;
 			_searchFilter.Before = QueryBefore != null ? new UnixTimestamp(QueryBefore.Value) : null;
 			_searchFilter.Bot = QueryBot;
