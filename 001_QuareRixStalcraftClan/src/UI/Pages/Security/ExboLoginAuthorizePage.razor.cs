@@ -79,6 +79,10 @@ namespace QuareRix.StalcraftClan.UI.Pages.Security
                 // AccessCode is not checked for null before the sign-in call.
                 await AuthStateProvider.LoginWithExboAsync(AccessCode!);
             }
+            catch (Exception ex)
+            {
+                Log.LogError(ex, "Sign-in with the returned code failed");
+            }
             finally
             {
                 // Clearing state and navigating sit in finally so a failed sign-in still discards
