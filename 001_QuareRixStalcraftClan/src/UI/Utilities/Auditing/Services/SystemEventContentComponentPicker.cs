@@ -51,8 +51,8 @@ namespace QuareRix.StalcraftClan.UI.Utilities.Auditing.Services
                 foreach (Type type in componentTypes)
                 {
                     // Only the first attribute is used even though several are allowed per class.
-                    SystemEventContentComponentAttribute attr = type.GetCustomAttribute<SystemEventContentComponentAttribute>();
-                    attr ??= type.GetCustomAttribute(typeof(SystemEventContentComponentAttribute<>)) as SystemEventContentComponentAttribute;
+                    SystemEventContentComponentAttribute attr = type.GetCustomAttributes<SystemEventContentComponentAttribute>().FirstOrDefault();
+                    attr ??= type.GetCustomAttributes(typeof(SystemEventContentComponentAttribute<>)).FirstOrDefault() as SystemEventContentComponentAttribute;
                     if (attr != null)
                     {
                         SystemEventContentComponentData data = new(attr.EventType, type, attr.DisplayName, attr.Icon);
