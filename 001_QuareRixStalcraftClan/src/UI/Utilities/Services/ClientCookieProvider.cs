@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json;
 using Microsoft.JSInterop;
 using QuareRix.StalcraftClan.Utilities;
@@ -51,7 +52,7 @@ namespace QuareRix.StalcraftClan.UI.Utilities.Services
         {
             // DateTime.MinValue formats to a date long past, which makes the browser drop the
             // cookie; null omits expires, giving a session cookie.
-            string expirationString = expiration == null ? null : $"expires={expiration:ddd, dd MMM yyy HH':'mm':'ss 'GMT'};";
+            string expirationString = expiration == null ? null : "expires=" + expiration.Value.ToUniversalTime().ToString("ddd, dd MMM yyy HH':'mm':'ss 'GMT'", CultureInfo.InvariantCulture) + ";";
             return JsonSerializer.Serialize($"{key}={value}; {expirationString} SameSite=Lax; path=/");
         }
     }
