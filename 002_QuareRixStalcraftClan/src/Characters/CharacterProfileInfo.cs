@@ -56,7 +56,7 @@ namespace QuareRix.StalcraftClan.Characters
 
         /// <summary>Indicates if character ever changed their faction.</summary>
         [JsonIgnore]
-        public bool HasFactionHistory => this.FactionHistory != null
+        public bool HasFactionHistory => this.FactionHistory != null && this.FactionHistory.Any()
             && !(this.FactionHistory.Count() <= 1 && this.FactionHistory.MaxBy(e => e.Timestamp).Faction == this.Faction);
 
         /// <summary>
