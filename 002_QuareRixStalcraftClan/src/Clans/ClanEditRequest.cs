@@ -114,14 +114,17 @@ namespace QuareRix.StalcraftClan.Clans
         }
 
         /// <summary>
-        /// The contact collections are hashed by reference while Equals compares their contents.
+        /// The contact collections are hashed by their contents, independent of order.
         /// MainActivities is also not part of the hash.
         /// </summary>
         public override int GetHashCode() => HashCode.Combine(
             this.RecruitmentState,
-            this.InGameContacts, this.DiscordContacts,
+            ContactsHash(this.InGameContacts), ContactsHash(this.DiscordContacts),
             this.WebsiteURL, this.DiscordURL,
             this.Languages);
+
+        private static int ContactsHash(IEnumerable<string>? contacts)
+            => contacts?.Aggregate(0, (h, s) => unchecked(h + (s?.GetHashCode() ?? 0))) ?? 0;
 
         /// <summary>
         /// Routes through Equals, so two nulls are equal and one null is unequal.

@@ -107,7 +107,7 @@ namespace QuareRix.StalcraftClan.Security
             this.ExboLoginName,
             this.ExboDisplayName,
             this.IsBanned,
-            this.Roles);
+            this.Roles?.Count ?? 0);
 
         public static bool operator ==(UserAccountUpdateRequest left, UserAccountUpdateRequest right) => EqualityComparer<UserAccountUpdateRequest>.Default.Equals(left, right);
         public static bool operator !=(UserAccountUpdateRequest left, UserAccountUpdateRequest right) => !(left == right);
