@@ -119,8 +119,8 @@ namespace QuareRix.StalcraftClan.Clans
             // Average, Max and Min throw on an empty sequence, so at least one stat is required.
             return new RegionFactionClanStatisticsInfo(regions, factions)
             {
-                AverageLevel = stats.Average(s => s.AverageLevel),
-                AverageMemberCount = stats.Average(s => s.AverageMemberCount),
+                AverageLevel = stats.Sum(s => s.ClanCount) == 0 ? stats.Average(s => s.AverageLevel) : stats.Sum(s => s.AverageLevel * s.ClanCount) / stats.Sum(s => s.ClanCount),
+                AverageMemberCount = stats.Sum(s => s.ClanCount) == 0 ? stats.Average(s => s.AverageMemberCount) : stats.Sum(s => s.AverageMemberCount * s.ClanCount) / stats.Sum(s => s.ClanCount),
                 ClanCount = stats.Sum(s => s.ClanCount),
                 ClansPerLevel = stats.SelectMany(s => s.ClansPerLevel.Keys).Distinct().ToDictionary(l => l, l => stats.Sum(e => e.GetClansForLevel(l))),
                 MaxMemberCount = stats.Max(s => s.MaxMemberCount),
