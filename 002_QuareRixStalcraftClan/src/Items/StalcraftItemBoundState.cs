@@ -6,7 +6,7 @@ namespace QuareRix.StalcraftClan.Items;
 [Flags]
 public enum StalcraftItemBoundState
 {
-    None = 1 << 0,
+    None = 0,
     NoDropOnDeath = 1 << 1,
     BindOnUse = 1 << 2,
     BindOnGet = 1 << 3,
