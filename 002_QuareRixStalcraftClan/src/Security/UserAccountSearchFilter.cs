@@ -65,7 +65,7 @@ namespace QuareRix.StalcraftClan.Security
             set
             {
                 if (value.HasValue)
-                    _ = value.Value.ToString();
+                    ID = value.Value.ToBase64GuidString();
             }
         }
 
@@ -84,7 +84,7 @@ namespace QuareRix.StalcraftClan.Security
             set
             {
                 if (value.HasValue)
-                    _ = value.Value.ToString();
+                    ID = value.Value.ToString();
             }
         }
 
