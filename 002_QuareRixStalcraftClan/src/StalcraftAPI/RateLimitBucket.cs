@@ -27,6 +27,7 @@ namespace QuareRix.StalcraftClan.StalcraftAPI
 		/// </summary>
 		private readonly CancellationTokenSource _cts;
 		private SemaphoreSlim _semaphore;
+		private readonly object _tokensLock = new object();
 
 		/// <summary>Creates new instance of the rate limit bucket.</summary>
 		/// <param name="accessTokenCode">Access token code for this bucket.</param>
@@ -62,10 +63,21 @@ namespace QuareRix.StalcraftClan.StalcraftAPI
 			Task[] tasks = new Task[count];
 			for (int i = 0; i < count; i++)
 				tasks[i] = this._semaphore.WaitAsync(cancellationToken);
-			await Task.WhenAll(tasks).ConfigureAwait(false);
+			try { await Task.WhenAll(tasks).ConfigureAwait(false); }
+			catch
+			{
+				int acquired = 0;
+				foreach (Task t in tasks)
+					if (t.Status == TaskStatus.RanToCompletion)
+						acquired++;
+				if (acquired > 0)
+					this._semaphore.Release(acquired);
+				throw;
+			}
 			// The counter is decremented only after all slots were obtained, so it lags the
 			// semaphore while a wait is in progress.
-			this.AvailableTokens -= count;
+			lock (this._tokensLock)
+				this.AvailableTokens -= count;
 			// Each acquisition schedules its own return after ReleasePeriod, making this a sliding
 			// window: with a limit of 10 and a 1 second period, at most 10 tokens are taken within
 			// any second.
@@ -79,7 +91,8 @@ namespace QuareRix.StalcraftClan.StalcraftAPI
 		public async Task WaitAsync(CancellationToken cancellationToken = default)
 		{
 			await this._semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
-			--this.AvailableTokens;
+			lock (this._tokensLock)
+				--this.AvailableTokens;
 			this.ReleaseAsync(1);    // no need to await, intentionally dispatching the task
 		}
 
@@ -94,7 +107,8 @@ namespace QuareRix.StalcraftClan.StalcraftAPI
 				// Returns exactly the tokens taken by one wait, never exceeding the limit set at
 				// construction.
 				this._semaphore.Release(count);
-				this.AvailableTokens += count;
+				lock (this._tokensLock)
+					this.AvailableTokens += count;
 			}
 		}
 
