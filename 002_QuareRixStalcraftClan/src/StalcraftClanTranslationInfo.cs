@@ -77,10 +77,14 @@ public sealed class StalcraftClanTranslationInfo : IReadOnlyDictionary<string, s
         => other != null && _translations.Same(other, ignoreOrder: true);
 
     /// <summary>
-    /// This hashes the dictionary reference, so two equal instances with different dictionaries can
-    /// give different hash codes.
+    /// This hashes the key and value pairs regardless of order, so equal instances give equal hash codes.
     /// </summary>
     public override int GetHashCode()
-        => HashCode.Combine(_translations);
+    {
+        int hash = _translations.Count;
+        foreach (var pair in _translations)
+            hash ^= HashCode.Combine(pair.Key, pair.Value);
+        return hash;
+    }
     #endregion
 }
