@@ -37,14 +37,14 @@ public readonly struct StalcraftServerTime
 
     /// <summary>
     /// With utcTime 12:00 in region NA, the result reads 08:00 at offset -4. A DateTime of
-    /// unspecified kind is read as local time by the DateTimeOffset constructor.
+    /// unspecified kind is read as UTC.
     /// </summary>
     public static StalcraftServerTime FromUtcTime(DateTime utcTime, StalcraftRegion region)
     {
         if (!region.IsSupported())
             throw new ArgumentException($"Unsupported Stalcraft region {region}.", nameof(region));
         int offset = RegionUtcOffset[region];
-        return new StalcraftServerTime(new DateTimeOffset(utcTime).ToOffset(TimeSpan.FromHours(offset)), region);
+        return new StalcraftServerTime(new DateTimeOffset(utcTime.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(utcTime, DateTimeKind.Utc) : utcTime).ToOffset(TimeSpan.FromHours(offset)), region);
     }
 
     public static StalcraftServerTime FromServerTime(DateTime serverTime, StalcraftRegion region)
@@ -54,6 +54,6 @@ public readonly struct StalcraftServerTime
         int offset = RegionUtcOffset[region];
         // The server time is shifted to UTC first, then given the region offset. In region EU,
         // 10:00 becomes 09:00 UTC and reads 10:00 at +1.
-        return new StalcraftServerTime(new DateTimeOffset(serverTime.AddHours(-offset)).ToOffset(TimeSpan.FromHours(offset)), region);
+        return new StalcraftServerTime(new DateTimeOffset(DateTime.SpecifyKind(serverTime.AddHours(-offset), DateTimeKind.Utc)).ToOffset(TimeSpan.FromHours(offset)), region);
     }
 }
