@@ -1,5 +1,6 @@
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.Security.RequestMatching;
 using QuareRix.StalcraftClan.Security.RequestMatching.Conditions;
@@ -61,6 +62,18 @@ public class AdminJobTests : JobTestBase, IAsyncLifetime
         this.Dialogs.WaitForAssertion(() => Click(this.Dialogs, "Reset!"));
         list = this.RenderPage<ClansListPage>("/admin/clans");
         WaitForText(list, "ASHC Ash Covenant EU 0");
+    }
+
+    [Fact]
+    public void CharactersRefreshSettings_CycleFollowsTheCooldownAndAZeroBatchShowsItDisabled()
+    {
+        var page = this.RenderPage<CharactersRefreshSettingsPage>("/admin/characters/settings/refresh");
+        page.WaitForAssertion(() => Assert.False(page.FindComponent<MudSwitch<bool>>().Instance.Disabled));
+        Choose<MudSwitch<bool>, bool>(page, s => s.ValueChanged, true);
+        // Each batch of 10 waits 10 minutes, but a character is refreshed at most once a week.
+        WaitForText(page, "Refresh all time: 1 week, 0 days and 0 hours Limited by refresh cooldown");
+        Type(page, "Batch Size", "0");
+        WaitForText(page, "disabled");
     }
 
     [Fact]

@@ -1,8 +1,10 @@
 using Bunit;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using QuareRix.StalcraftClan.Emissions;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Common;
+using QuareRix.StalcraftClan.UI.Components.Emissions;
 using QuareRix.StalcraftClan.UI.Components.Menu;
 using QuareRix.StalcraftClan.UI.Pages;
 using QuareRix.StalcraftClan.UI.Pages.Characters;
@@ -127,6 +129,31 @@ public class PublicJobTests : JobTestBase
         WaitForText(index, "Public Clans Your Clans 2", "3 Clans Matched");
         await index.InvokeAsync(() => index.FindAll(".mud-tab").First(t => t.TextContent.Contains("Your Clans")).Click());
         WaitForText(index, "1 Clan Matched", "Northern Wind");
+    }
+
+    [Fact]
+    public async Task SignIn_RefusedAtTheProvider_ReturnsSignedOutWithoutAnError()
+    {
+        // As the app bar's Log in button starts it, with the page to come back to.
+        await this.Services.GetRequiredService<IExboLoginRedirect>().RedirectAsync(new OAuthRedirectContext(new OAuthState(StandInServer.Address + "faq")));
+        string state = System.Web.HttpUtility.ParseQueryString(new Uri(this.Navigation.Uri).Query)["state"];
+
+        // A refusal comes back with no code.
+        this.RenderPage<ExboLoginAuthorizePage>("/login/oauth?error=access_denied&state=" + Uri.EscapeDataString(state));
+        await WaitAsync(() => Task.FromResult(this.Navigation.Uri == StandInServer.Address + "faq"));
+        Assert.False(this.Renderer.UnhandledException.IsCompleted);
+        Assert.Null(this.Services.GetRequiredService<IUserContext>().CurrentUser);
+    }
+
+    [Fact]
+    public void EmissionIntervals_ARegionWithOneEmissionShowsNoGaps()
+    {
+        var emissions = new Dictionary<StalcraftRegion, IEnumerable<EmissionInfo>>
+        {
+            [StalcraftRegion.EU] = new[] { new EmissionInfo(StalcraftRegion.EU, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddMinutes(-56)) },
+        };
+        var chart = this.Render<EmissionsIntervalChart>(p => p.Add(x => x.Emissions, emissions).Add(x => x.Days, 7));
+        Assert.Empty(chart.FindAll("td"));
     }
 
     [Fact]
