@@ -25,8 +25,8 @@ public sealed class QueryStringParam
 		if (string.IsNullOrWhiteSpace(key))
 			throw new ArgumentException("Query string key cannot be empty");
 
-		// The key is stored in camel case and the value as given. ToString URL-encodes neither
-		// part, and a null value gives "key=".
+		// The key is stored in camel case and the value as given. ToString URL-encodes the value,
+		// and a null value gives "key=".
 		this.Key = key.ToCamelCase();
 		this.Value = value;
 	}
@@ -35,7 +35,7 @@ public sealed class QueryStringParam
 	/// Format string: Key=Value
 	/// </summary>
 	public override string ToString()
-		=> $"{Key}={Value?.ToString()}";
+		=> $"{Key}={Uri.EscapeDataString(Value?.ToString() ?? string.Empty)}";
 
 	/// <summary>
 	/// Implicit conversion to string via <see cref="ToString"/>.

@@ -11,7 +11,7 @@ namespace QuareRix.StalcraftClan.Tests.Core;
 public class SearchFilterQueryTests
 {
     private static ILookup<string, string> Parse(string query)
-        => query.Split('&').Select(p => p.Split('=', 2)).ToLookup(p => p[0], p => p[1]);
+        => query.Split('&').Select(p => p.Split('=', 2)).ToLookup(p => p[0], p => Uri.UnescapeDataString(p[1]));
 
     public static TheoryData<PaginationFilter, int> PagedFilters => new()
     {
