@@ -283,14 +283,14 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
             _searchFilter.Name = QueryName;
             // Missing or unparsable values fall back to 0 (no filtering) for flag filters, and to
             // ClanSearchFilter.DefaultSort for sort. A malformed address therefore still shows a list.
-            _searchFilter.Regions = StalcraftRegionExtensions.TryParseQueryStringValue(QueryRegions, true, out StalcraftRegion val) ? val : 0;
-            _searchFilter.Factions = StalcraftFactionExtensions.TryParseQueryStringValue(QueryFactions, true, out StalcraftFaction val2) ? val2 : 0;
-            _searchFilter.Recruitment = ClanRecruitmentExtensions.TryParseQueryStringValue(QueryRecruitment, true, out ClanRecruitment val3) ? val3 : 0;
-            // Languages are read with TryParse and cast, because BuildQueryParams writes either a
-            // flag name or a number. Both forms must parse back to the same value.
-            _searchFilter.Languages = ClanLanguageExtensions.TryParse(QueryLanguages, true, out var val4) ? (ClanLanguage)val4 : 0;
-            _searchFilter.Sort = ClanSortExtensions.TryParseQueryStringValue(QueryOrderBy, true, out ClanSort val5) ? val5 : ClanSearchFilter.DefaultSort;
-            _searchFilter.Activities = ClanActivityExtensions.TryParseQueryStringValue(QueryActivities, true, out ClanActivity val6) ? val6 : 0;
+            _searchFilter.Regions = StalcraftRegionExtensions.TryParseQueryStringValue(QueryRegions, true, out StalcraftRegion regions) ? regions : 0;
+            _searchFilter.Factions = StalcraftFactionExtensions.TryParseQueryStringValue(QueryFactions, true, out StalcraftFaction factions) ? factions : 0;
+            _searchFilter.Recruitment = ClanRecruitmentExtensions.TryParseQueryStringValue(QueryRecruitment, true, out ClanRecruitment recruitment) ? recruitment : 0;
+            // Languages are read with TryParse, because BuildQueryParams writes either a flag name
+            // or a number. Both forms must parse back to the same value.
+            _searchFilter.Languages = ClanLanguageExtensions.TryParse(QueryLanguages, true, out ClanLanguage languages) ? languages : 0;
+            _searchFilter.Sort = ClanSortExtensions.TryParseQueryStringValue(QueryOrderBy, true, out ClanSort sort) ? sort : ClanSearchFilter.DefaultSort;
+            _searchFilter.Activities = ClanActivityExtensions.TryParseQueryStringValue(QueryActivities, true, out ClanActivity activities) ? activities : 0;
             _searchFilter.Edited = QueryEdited;
 
             return !_searchFilter.Equals(_previousSearchFilter);
