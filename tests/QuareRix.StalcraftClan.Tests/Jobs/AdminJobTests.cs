@@ -16,7 +16,7 @@ using Xunit;
 
 namespace QuareRix.StalcraftClan.Tests.Jobs;
 
-/// <summary>The admin jobs of PLAN.md, signed in as the stand-in's admin through the client's own auth provider.</summary>
+/// <summary>The admin jobs, signed in as the stand-in's admin through the client's own auth provider.</summary>
 public class AdminJobTests : JobTestBase, IAsyncLifetime
 {
     private const string PlayerID = "5cb2ff61-9893-54eb-9d72-6d71cf49ecee";

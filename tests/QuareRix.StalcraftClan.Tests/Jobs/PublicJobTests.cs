@@ -18,7 +18,7 @@ using Xunit;
 
 namespace QuareRix.StalcraftClan.Tests.Jobs;
 
-/// <summary>The public jobs of PLAN.md, each shown from the stand-in server's seeded data.</summary>
+/// <summary>The public jobs, each shown from the stand-in server's seeded data.</summary>
 public class PublicJobTests : JobTestBase
 {
     [Fact]
