@@ -259,8 +259,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin
             _searchFilter.Skip = PaginationHelper.CalculateSkipOffset(page, _searchFilter.Limit);
             try
             {
-                PaginatedResults<SystemEventInfoBase> results = await Provider.FindAsync(_searchFilter);
-                PaginatedResults = results;
+                PaginatedResults = await Provider.FindAsync(_searchFilter);
 
                 if (RenderLocation.IsClient)
                 {

@@ -185,7 +185,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Emissions.AprilFools2023
                                         __builder6.AddAttribute(11, "disablePictureInPicture");
                                         __builder6.AddAttribute(12, "width", "560");
                                         __builder6.AddAttribute(13, "height", "500");
-                                        __builder6.AddAttribute(14, "src", (string)(VideoURL));
+                                        __builder6.AddAttribute(14, "src", VideoURL);
                                         __builder6.AddAttribute(15, "title", "Stalcraft OMEGA Emission");
                                         __builder6.AddAttribute(16, "frameborder", "0");
                                         __builder6.AddAttribute(17, "allow", "accelerometer; autoplay; encrypted-media; gyroscope");

@@ -446,8 +446,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
         /// </summary>
         private async Task LoadSummaryAsync()
         {
-            CharactersSummary summary = await CharactersProvider.GetSummaryAsync();
-            _summary = summary;
+            _summary = await CharactersProvider.GetSummaryAsync();
 
             _characterCount = _editSettings.IncludeDeleted
                 ? _summary.StoredTotalCharactersCount

@@ -429,8 +429,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Characters
             _searchFilter.Skip = PaginationHelper.CalculateSkipOffset(page, _searchFilter.Limit);
             try
             {
-                PaginatedResults<StoredCharacterInfo> results = await CharacterProvider.FindStoredCharactersAsync(_searchFilter);
-                PaginatedResults = results;
+                PaginatedResults = await CharacterProvider.FindStoredCharactersAsync(_searchFilter);
 
                 if (RenderLocation.IsClient)
                 {

@@ -111,8 +111,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
 			_searchFilter.Skip = PaginationHelper.CalculateSkipOffset(page, _searchFilter.Limit);
 			try
 			{
-				StalcraftClan.Utilities.PaginatedResults<RequestHistoryEntryInfo> results = await Provider.FindAsync(_searchFilter);
-				PaginatedResults = results;
+				PaginatedResults = await Provider.FindAsync(_searchFilter);
 
 				if (RenderLocation.IsClient)
 				{
