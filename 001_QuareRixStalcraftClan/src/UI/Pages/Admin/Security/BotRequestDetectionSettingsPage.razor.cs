@@ -152,8 +152,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Security
             this.ToggleLoading(true);
             try
             {
-                var user = await this.Provider.GetBotDetectionRulesAsync();
-                this.PopulateSettingsAsync(user);
+                var settings = await this.Provider.GetBotDetectionRulesAsync();
+                this.PopulateSettingsAsync(settings);
             }
             finally
             {
