@@ -28,10 +28,10 @@ namespace QuareRix.StalcraftClan.Clans
         public ClanActivity MainActivities { get; set; }
 
         /// <summary>Clan in-game contact names.</summary>
-        [JsonProperty("ingameContacts", NullValueHandling = NullValueHandling.Include), MaxLength(4)]
+        [JsonProperty("ingameContacts", NullValueHandling = NullValueHandling.Include), MaxLength(ClanEditValidator.MaxInGameContacts)]
         public ICollection<string>? InGameContacts { get; set; } = new HashSet<string>();
         /// <summary>Clan Discord contact names.</summary>
-        [JsonProperty("discordContacts", NullValueHandling = NullValueHandling.Include), MaxLength(4)]
+        [JsonProperty("discordContacts", NullValueHandling = NullValueHandling.Include), MaxLength(ClanEditValidator.MaxDiscordContacts)]
         public ICollection<string>? DiscordContacts { get; set; } = new HashSet<string>();
 
         /// <summary>Resource version.</summary>

@@ -82,7 +82,7 @@ namespace QuareRix.StalcraftClan.UI.Components.Characters
                 nameContent.AddComponentParameter(25, nameof(MudTextField<string>.Clearable), true);
                 // Sixteen is the input cap; the rule for what a valid name is lives in
                 // CharacterNameValidator.
-                nameContent.AddComponentParameter(26, nameof(MudTextField<string>.MaxLength), 16);
+                nameContent.AddComponentParameter(26, nameof(MudTextField<string>.MaxLength), CharacterNameValidator.MaxLength);
                 nameContent.AddComponentParameter(27, nameof(MudTextField<string>.Adornment), Adornment.End);
                 nameContent.AddComponentParameter(28, nameof(MudTextField<string>.OnKeyUp),
                     EventCallback.Factory.Create<KeyboardEventArgs>(this, new Func<KeyboardEventArgs, Task>(OnKeyUpAsync)));

@@ -286,8 +286,8 @@ namespace QuareRix.StalcraftClan.UI.Pages.Characters
                     b.OpenComponent<MudTextField<string>>(24);
                     b.AddComponentParameter(25, "Label", "Reason");
                     b.AddComponentParameter(26, "HelperText", "Reason for ban that will be displayed to viewers");
-                    b.AddComponentParameter(27, "MaxLength", 150);
-                    b.AddComponentParameter(28, "Counter", (int?)150);
+                    b.AddComponentParameter(27, "MaxLength", CharacterSettingsValidator.MaxBanReasonLength);
+                    b.AddComponentParameter(28, "Counter", (int?)CharacterSettingsValidator.MaxBanReasonLength);
                     b.AddComponentParameter(29, "Clearable", true);
                     b.AddComponentParameter(30, "Margin", Margin.Dense);
                     b.AddComponentParameter(31, "Variant", Variant.Filled);

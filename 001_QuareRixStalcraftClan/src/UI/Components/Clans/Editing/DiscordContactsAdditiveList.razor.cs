@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using QuareRix.StalcraftClan.Clans;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.UI.Components.Editing;
 using QuareRix.StalcraftClan.UI.Utilities;
@@ -46,7 +47,7 @@ public class DiscordContactsAdditiveList : ComponentBase
     /// 32 is the bare name limit. The extra 5 characters leave room for a discriminator suffix, so
     /// 32 + 5 = 37.
     /// </summary>
-    private int MaxLength => SupportDiscriminators ? 37 : 32;
+    private int MaxLength => SupportDiscriminators ? DiscordUsernameValidator.MaxLengthWithDiscriminator : DiscordUsernameValidator.MaxLength;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -60,7 +61,7 @@ public class DiscordContactsAdditiveList : ComponentBase
         // The transform trims input before the duplicate and validity checks, which then compare
         // trimmed values. A null value stays null.
         builder.AddComponentParameter(5, "TransformValue", new Func<string, string>(TransformValue));
-        builder.AddComponentParameter(6, "MaxCount", 4);
+        builder.AddComponentParameter(6, "MaxCount", ClanEditValidator.MaxDiscordContacts);
         builder.AddComponentParameter(7, "DebounceInterval", 200d);
         builder.AddComponentParameter(8, "ExistingFieldButtonIcon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M14,8c0-2.21-1.79-4-4-4S6,5.79,6,8s1.79,4,4,4S14,10.21,14,8z M17,10v2h6v-2H17z M2,18v2h16v-2c0-2.66-5.33-4-8-4 S2,15.34,2,18z\"/></g>");
         builder.AddComponentParameter(9, "ExistingFieldClass", ExistingFieldClass);

@@ -8,6 +8,7 @@ using QuareRix.StalcraftClan.UI.Components.Editing;
 using QuareRix.StalcraftClan.UI.Utilities;
 using QuareRix.StalcraftClan.Security;
 using QuareRix.StalcraftClan.Characters;
+using QuareRix.StalcraftClan.Clans;
 
 namespace QuareRix.StalcraftClan.UI.Components.Clans.Editing
 {
@@ -56,12 +57,12 @@ namespace QuareRix.StalcraftClan.UI.Components.Clans.Editing
             builder.AddComponentParameter(4, "CanAddValue", new Func<string, bool>(this.CanAddValue));
             builder.AddComponentParameter(5, "TransformValue", new Func<string, string>(this.TransformValue));
             // The list stops offering a new field once it holds four names.
-            builder.AddComponentParameter(6, "MaxCount", 4);
+            builder.AddComponentParameter(6, "MaxCount", ClanEditValidator.MaxInGameContacts);
             builder.AddComponentParameter(7, "DebounceInterval", 200d);
             builder.AddComponentParameter(8, "ExistingFieldButtonIcon", ExistingFieldIcon);
             builder.AddComponentParameter(9, "ExistingFieldClass", this.ExistingFieldClass);
             // Names longer than sixteen characters cannot be typed into a field.
-            builder.AddComponentParameter(10, "MaxLength", 16);
+            builder.AddComponentParameter(10, "MaxLength", CharacterNameValidator.MaxLength);
             builder.AddComponentParameter(11, "NewFieldButtonIcon", NewFieldIcon);
             builder.AddComponentParameter(12, "ValidateOnStart", false);
             // The cast to object keeps the delegate passed as-is instead of letting the builder

@@ -352,7 +352,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
                         __builder4.AddComponentParameter(18, "Class", "main-page-background");
                         __builder4.AddComponentParameter(19, "Disabled", IsLoading);
                         __builder4.AddComponentParameter(20, "Clearable", true);
-                        __builder4.AddComponentParameter(21, "MaxLength", 25);
+                        __builder4.AddComponentParameter(21, "MaxLength", ClanSearchFilter.MaxNameLength);
                         __builder4.AddComponentParameter(22, "Adornment", Adornment.End);
                         __builder4.AddComponentParameter(23, "OnKeyUp", EventCallback.Factory.Create<KeyboardEventArgs>(this, OnNameOrIdEnterPress));
                         __builder4.AddComponentParameter(24, "AdornmentIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");
@@ -381,7 +381,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
                         __builder4.AddComponentParameter(41, "Disabled", IsLoading);
                         __builder4.AddComponentParameter(42, "Clearable", true);
                         // 36 characters is the longest ID the field will take.
-                        __builder4.AddComponentParameter(43, "MaxLength", 36);
+                        __builder4.AddComponentParameter(43, "MaxLength", ClanSearchFilter.MaxIdLength);
                         __builder4.AddComponentParameter(44, "Adornment", Adornment.End);
                         __builder4.AddComponentParameter(45, "OnKeyUp", EventCallback.Factory.Create<KeyboardEventArgs>(this, OnNameOrIdEnterPress));
                         __builder4.AddComponentParameter(46, "AdornmentIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");

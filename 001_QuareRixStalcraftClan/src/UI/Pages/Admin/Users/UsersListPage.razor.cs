@@ -104,7 +104,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
                         item.AddComponentParameter(18, "Class", "main-page-background");
                         item.AddComponentParameter(19, "Disabled", IsLoading);
                         item.AddComponentParameter(20, "Clearable", true);
-                        item.AddComponentParameter(21, "MaxLength", 100);
+                        item.AddComponentParameter(21, "MaxLength", UserAccountSearchFilter.MaxNameLength);
                         item.AddComponentParameter(22, "Adornment", Adornment.End);
                         // The Name and ID fields share the Enter and search-icon handlers. Either
                         // one runs a search from page 1 using both current values.
@@ -136,7 +136,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
                         item.AddComponentParameter(40, "Class", "main-page-background");
                         item.AddComponentParameter(41, "Disabled", IsLoading);
                         item.AddComponentParameter(42, "Clearable", true);
-                        item.AddComponentParameter(43, "MaxLength", 36);
+                        item.AddComponentParameter(43, "MaxLength", UserAccountSearchFilter.MaxIdLength);
                         item.AddComponentParameter(44, "Adornment", Adornment.End);
                         item.AddComponentParameter(45, "OnKeyUp", EventCallback.Factory.Create<KeyboardEventArgs>(this, OnNameOrIdEnterPress));
                         item.AddComponentParameter(46, "AdornmentIcon", SearchIcon);

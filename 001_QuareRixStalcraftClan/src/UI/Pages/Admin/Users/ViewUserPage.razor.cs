@@ -249,7 +249,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
             // and validation do not re-run on every keystroke.
             builder.AddComponentParameter(99, "DebounceInterval", 200d);
             builder.AddComponentParameter(100, "Class", "mt-1");
-            builder.AddComponentParameter(101, "MaxLength", 64);
+            builder.AddComponentParameter(101, "MaxLength", UserAccountUpdateValidator.MaxLoginNameLength);
             builder.AddComponentParameter(102, "Validation", (object)new Func<string, string>(LoginNameValidation));
             builder.AddComponentParameter(103, "Value", _editRequest.ExboLoginName);
             builder.AddComponentParameter(104, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _editRequest.ExboLoginName = value));
@@ -261,7 +261,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Users
             builder.AddComponentParameter(109, "Variant", Variant.Filled);
             builder.AddComponentParameter(110, "Disabled", Loading);
             builder.AddComponentParameter(111, "DebounceInterval", 200d);
-            builder.AddComponentParameter(112, "MaxLength", 64);
+            builder.AddComponentParameter(112, "MaxLength", UserAccountUpdateValidator.MaxDisplayNameLength);
             builder.AddComponentParameter(113, "Validation", (object)new Func<string, string>(DisplayNameValidation));
             builder.AddComponentParameter(114, "Value", _editRequest.ExboDisplayName);
             builder.AddComponentParameter(115, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _editRequest.ExboDisplayName = value));
