@@ -311,7 +311,7 @@ namespace QuareRix.StalcraftClan.UI.Pages.Admin.Clans
                 [QueryParams.Factions] = _searchFilter.IsFilteringFactions ? _searchFilter.Factions.ToQueryStringValue() : null,
                 [QueryParams.Recruitment] = _searchFilter.IsFilteringRecruitment ? _searchFilter.Recruitment.ToQueryStringValue() : null,
                 [QueryParams.Languages] = _searchFilter.IsFilteringLanguages
-                    ? (_searchFilter.Languages.GetSetFlagsCount() > 1 ? ((int)_searchFilter.Languages).ToString() : _searchFilter.Languages.ToStringFast())
+                    ? (_searchFilter.Languages.GetSetFlagsCount() > 1 ? ((long)_searchFilter.Languages).ToString() : _searchFilter.Languages.ToStringFast())
                     : null,
                 [QueryParams.Activities] = _searchFilter.IsFilteringActivities ? _searchFilter.Activities.ToQueryStringValue() : null,
                 [QueryParams.Edited] = _searchFilter.Edited,
