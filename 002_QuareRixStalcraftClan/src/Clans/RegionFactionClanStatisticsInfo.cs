@@ -116,12 +116,13 @@ namespace QuareRix.StalcraftClan.Clans
                 factions |= stat.Faction;
             }
 
+            int clanCount = stats.Sum(s => s.ClanCount);
             // Average, Max and Min throw on an empty sequence, so at least one stat is required.
             return new RegionFactionClanStatisticsInfo(regions, factions)
             {
-                AverageLevel = stats.Sum(s => s.ClanCount) == 0 ? stats.Average(s => s.AverageLevel) : stats.Sum(s => s.AverageLevel * s.ClanCount) / stats.Sum(s => s.ClanCount),
-                AverageMemberCount = stats.Sum(s => s.ClanCount) == 0 ? stats.Average(s => s.AverageMemberCount) : stats.Sum(s => s.AverageMemberCount * s.ClanCount) / stats.Sum(s => s.ClanCount),
-                ClanCount = stats.Sum(s => s.ClanCount),
+                AverageLevel = clanCount == 0 ? stats.Average(s => s.AverageLevel) : stats.Sum(s => s.AverageLevel * s.ClanCount) / clanCount,
+                AverageMemberCount = clanCount == 0 ? stats.Average(s => s.AverageMemberCount) : stats.Sum(s => s.AverageMemberCount * s.ClanCount) / clanCount,
+                ClanCount = clanCount,
                 ClansPerLevel = stats.SelectMany(s => s.ClansPerLevel.Keys).Distinct().ToDictionary(l => l, l => stats.Sum(e => e.GetClansForLevel(l))),
                 MaxMemberCount = stats.Max(s => s.MaxMemberCount),
                 MinMemberCount = stats.Min(s => s.MinMemberCount),
