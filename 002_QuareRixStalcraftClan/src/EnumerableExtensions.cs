@@ -46,6 +46,13 @@ public static class EnumerableExtensions
         bool ignoreOrder = false)
         => first.Same(second, null, ignoreOrder);
 
+    /// <summary>
+    /// Hashes the elements in order, so sequences that Same compares in order as equal give equal
+    /// hash codes. Null gives 0.
+    /// </summary>
+    public static int GetSequenceHashCode<TSource>([AllowNull] this IEnumerable<TSource> source)
+        => source?.Aggregate(0, (hash, item) => unchecked(hash * 31 + (item?.GetHashCode() ?? 0))) ?? 0;
+
     public static bool IsSubsetOf<TSource>([AllowNull] this IEnumerable<TSource> first, [AllowNull] IEnumerable<TSource> second, 
         IEqualityComparer<TSource>? comparer)
     {

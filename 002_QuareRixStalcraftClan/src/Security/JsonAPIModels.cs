@@ -341,7 +341,7 @@ namespace QuareRix.StalcraftClan.Security
 			&& this.Limit == other.Limit
 			&& this.Address == other.Address
 			&& this.Path == other.Path
-			&& (ReferenceEquals(this.HttpMethods, other.HttpMethods) || (this.HttpMethods is not null && other.HttpMethods is not null && this.HttpMethods.SequenceEqual(other.HttpMethods)))
+			&& this.HttpMethods.Same(other.HttpMethods)
 			&& this.UserAgent == other.UserAgent
 			&& EqualityComparer<UnixTimestamp?>.Default.Equals(this.After, other.After)
 			&& EqualityComparer<UnixTimestamp?>.Default.Equals(this.Before, other.Before)
@@ -357,9 +357,7 @@ namespace QuareRix.StalcraftClan.Security
 			hash.Add(this.Limit);
 			hash.Add(this.Address);
 			hash.Add(this.Path);
-			if (this.HttpMethods is not null)
-				foreach (string method in this.HttpMethods)
-					hash.Add(method);
+			hash.Add(this.HttpMethods.GetSequenceHashCode());
 			hash.Add(this.UserAgent);
 			hash.Add(this.After);
 			hash.Add(this.Before);

@@ -145,7 +145,7 @@ namespace QuareRix.StalcraftClan.Security
                 && this.Limit == other.Limit
                 && this.Name == other.Name
                 && this.ID == other.ID
-                && (ReferenceEquals(this.Roles, other.Roles) || (this.Roles is not null && other.Roles is not null && this.Roles.SequenceEqual(other.Roles)))
+                && this.Roles.Same(other.Roles)
                 && EqualityComparer<Guid?>.Default.Equals(this.AccountID, other.AccountID)
                 && ExboID == other.ExboID
                 && this.Sort == other.Sort;
@@ -156,7 +156,7 @@ namespace QuareRix.StalcraftClan.Security
             this.Limit,
             this.Name,
             this.ID,
-            this.Roles?.Aggregate(0, (h, r) => unchecked(h * 31 + (r?.GetHashCode() ?? 0))) ?? 0,
+            this.Roles.GetSequenceHashCode(),
             this.AccountID,
             this.ExboID,
             this.Sort);

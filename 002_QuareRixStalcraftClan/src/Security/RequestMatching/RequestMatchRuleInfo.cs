@@ -35,7 +35,7 @@ namespace QuareRix.StalcraftClan.Security.RequestMatching
             && Note == other.Note;
 
         /// <inheritdoc/>
-        public override int GetHashCode() => HashCode.Combine(IsEnabled, Conditions?.Aggregate(0, (h, c) => unchecked(h * 31 + (c?.GetHashCode() ?? 0))) ?? 0, Note);
+        public override int GetHashCode() => HashCode.Combine(IsEnabled, Conditions.GetSequenceHashCode(), Note);
 
         /// <summary>Checks whether request matches this rule.</summary>
         /// <remarks>This will return <see langword="false"/> if rule or any of conditions are disabled.</remarks>
