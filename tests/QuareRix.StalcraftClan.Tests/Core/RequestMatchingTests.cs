@@ -53,6 +53,14 @@ public class RequestMatchingTests
     public void UserAgent(string userAgent, string value, M type, bool matches)
         => Assert.Equal(matches, new UserAgentRequestMatchConditionInfo(value, type).Matches(Request(userAgent: userAgent)));
 
+    [Fact]
+    public void UserAgent_RequestWithoutTheHeaderMatchesAsEmpty()
+    {
+        HttpRequestContext request = Request();
+        request.Request.Headers.Clear();
+        Assert.True(new UserAgentRequestMatchConditionInfo("bot", M.NotContains).Matches(request));
+    }
+
     [Theory]
     [InlineData("10.1.2.3", "10.0.0.0/8", false, true)]
     [InlineData("192.168.0.1", "10.0.0.0/8", false, false)]

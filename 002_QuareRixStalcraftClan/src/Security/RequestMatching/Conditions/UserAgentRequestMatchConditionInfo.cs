@@ -1,6 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Primitives;
 using Microsoft.Net.Http.Headers;
 using Newtonsoft.Json;
 using QuareRix.StalcraftClan.Utilities.Serialization;
@@ -22,7 +23,7 @@ namespace QuareRix.StalcraftClan.Security.RequestMatching.Conditions
             ? new Regex(Value ?? string.Empty, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.CultureInvariant)
             : null;
         /// <inheritdoc />
-        public bool Matches(HttpRequestContext context) => this.Matches((string?)context.Request.Headers[HeaderNames.UserAgent]);
+        public bool Matches(HttpRequestContext context) => this.Matches(context.Request.Headers.TryGetValue(HeaderNames.UserAgent, out StringValues userAgent) ? (string?)userAgent : null);
         /// <inheritdoc cref="Matches(HttpRequestContext)"/>
         public bool Matches(string? userAgent) => Matches(userAgent, Value, MatchType, GetMatchRegex());
         /// <summary>Checks request User-Agent against given value.</summary>
